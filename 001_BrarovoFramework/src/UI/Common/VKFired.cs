@@ -1,0 +1,7 @@
+namespace Brarovo.Framework.UI.Common
+{
+    /// <summary>
+    /// Parameterless notification fired by VK.
+    /// </summary>
+    public delegate void VKFired();
+}

@@ -1,0 +1,15 @@
+using System.Runtime.Serialization;
+
+namespace Brarovo.Front.Api.V6.Data.View
+{
+	/// <summary>
+	/// Интерфейс результата ввода данных, полученных со штрих кода.
+	/// </summary>
+	public interface IBarcodeInputResult : IInputResult, ISerializable
+	{
+		/// <summary>
+		/// Текст штрих кода.
+		/// </summary>
+		string Barcode { get; }
+	}
+}

@@ -1,0 +1,15 @@
+using System.Runtime.Serialization;
+
+namespace Brarovo.Front.Api.V6.Data.View
+{
+	/// <summary>
+	/// Интерфейс результата номерного ввода.
+	/// </summary>
+	public interface INumberInputResult : IInputResult, ISerializable
+	{
+		/// <summary>
+		/// Введённое число.
+		/// </summary>
+		int Number { get; }
+	}
+}

@@ -1,0 +1,15 @@
+using System.Runtime.Serialization;
+
+namespace Brarovo.Front.Api.V6.Data.View
+{
+	/// <summary>
+	/// Интерфейс результата ввода номера.
+	/// </summary>
+	public interface INumericStringInputResult : IInputResult, ISerializable
+	{
+		/// <summary>
+		/// Введённый номер.
+		/// </summary>
+		string NumericString { get; }
+	}
+}

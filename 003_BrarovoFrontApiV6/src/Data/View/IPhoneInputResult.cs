@@ -1,0 +1,15 @@
+using System.Runtime.Serialization;
+
+namespace Brarovo.Front.Api.V6.Data.View
+{
+	/// <summary>
+	/// Интерфейс результата ввода телефонного номера.
+	/// </summary>
+	public interface IPhoneInputResult : IInputResult, ISerializable
+	{
+		/// <summary>
+		/// Телефонный номер.
+		/// </summary>
+		string PhoneNumber { get; }
+	}
+}
