@@ -112,29 +112,29 @@ namespace Brarovo.Front.Api.TroykaPlugin
         /// </summary>
         public static string ReadCard(IViewManager viewManager)
         {
-            ExtendedInputDialogSettings settings = new ExtendedInputDialogSettings();
+            ExtendedInputSettings settings = new ExtendedInputSettings();
             settings.EnableBarcode = true;
             settings.EnableCardSlider = true;
             settings.EnableNumericString = true;
             settings.TabTitleBarcode = "Просканируйте штрихкод";
             settings.TabTitleNumericString = "Введите номер карты";
-            IInputDialogResult iResult = viewManager.ShowExtendedInputDialog("Считайте карту", "Проведите картой или отсканируйте штрихкод", settings);
+            IInputResult iResult = viewManager.ShowExtendedInputDialog("Считайте карту", "Проведите картой или отсканируйте штрихкод", settings);
             string tempCard = "";
-            if (iResult is BarcodeInputDialogResult)
+            if (iResult is IBarcodeInputResult)
             {
                 PluginContext.Log.Info("IBarcodeInputResult");
-                tempCard = (iResult as BarcodeInputDialogResult).Barcode;
+                tempCard = (iResult as IBarcodeInputResult).Barcode;
             }
-            if (iResult is NumericStringInputDialogResult)
+            if (iResult is INumericStringInputResult)
             {
                 PluginContext.Log.Info("INumericStringInputResult");
-                tempCard = (iResult as NumericStringInputDialogResult).NumericString;
+                tempCard = (iResult as INumericStringInputResult).NumericString;
             }
-            if (iResult is CardInputDialogResult)
+            if (iResult is ICardInputResult)
             {
                 PluginContext.Log.Info("ICardInputResult");
-                PluginContext.Log.InfoFormat("Track 2 is {0}", (iResult as CardInputDialogResult).Track2);
-                tempCard = (iResult as CardInputDialogResult).Track2.Split(new char[] { '=' })[0];
+                PluginContext.Log.InfoFormat("Track 2 is {0}", (iResult as ICardInputResult).Track2);
+                tempCard = (iResult as ICardInputResult).Track2.Split(new char[] { '=' })[0];
             }
             PluginContext.Log.InfoFormat("Card is {0}", tempCard);
             // With default settings, an accepted prefixed code is 13 characters: prefix "25" or
@@ -237,7 +237,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
                         PluginContext.Log.InfoFormat("Success:{0}. Error code:{1}, error message:{2}. Max points:{3}. Extra:{4}", result.Success, result.ErrorCode, result.ErrorMessage, result.MaxPoints, result.Extra);
                         if (result.Success)
                         {
-                            var smsResult = viewManager.ShowInputDialog("Введите код из смс", InputDialogTypes.Number) as NumberInputDialogResult;
+                            var smsResult = viewManager.ShowInputDialog("Введите код из смс", InputTypes.Number) as INumberInputResult;
                             if (smsResult == null)
                                 throw new PaymentActionFailedException("Не введен код из смс");
                             smsToken = smsResult.Number.ToString();

@@ -109,7 +109,7 @@ namespace Get.Front.DeliveryConfirm
                 deliveryOrder = PluginContext.Operations.GetDeliveryOrderById(deliveryOrder.Id);
                 session.ChangeDeliveryConfirmTime(DateTime.Now, deliveryOrder);
                 PluginContext.Log.Info("TrySubmit started!");
-                PluginContext.Operations.SubmitChanges(session, credentials);
+                PluginContext.Operations.SubmitChanges(credentials, session);
                 PluginContext.Operations.AddNotificationMessage($"Заказ №{deliveryOrder.Number} автоматически подтвержден.", DeliveryConfirmPlugin.Sender);
                 PluginContext.Log.Info($"Delivery #{deliveryOrder.Number} is automatically confirmed. DeliveryType: {deliveryOrder.OrderType.Name}");
                 return true;

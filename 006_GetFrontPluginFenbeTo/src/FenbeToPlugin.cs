@@ -31,7 +31,7 @@ namespace Get.Front.Plugin.FenbeTo
         {
             // Subscriptions are pushed onto the stack so Dispose can release them all together.
             subs.Push(PluginContext.Notifications.KitchenOrderChanged.Subscribe(Observers.OnOrderChanged));
-            subs.Push(PluginContext.Notifications.CashChequePrinting.Subscribe(Observers.OnBillChequePrinting));
+            subs.Push(PluginContext.Notifications.SubscribeOnCashChequePrinting(Observers.OnBillChequePrinting));
 
             // Host department and terminal group ids are cached in statics once at startup and
             // reused in every payload.

@@ -36,7 +36,7 @@ namespace Get.Front.Plugin.FenbeTo
                 OrderId = order.Id,
                 OrderNumber = order.Number,
                 CardNumber = clientcard ?? string.Empty,
-                IsDeleted = order.Status == OrderStatus.DELETED,
+                IsDeleted = order.Status == OrderStatus.Deleted,
                 Items = new List<Item>()
             };
 

@@ -28,9 +28,9 @@ namespace Get.Front.Plugin.FenbeTo
             {
                 var kitchenOrder = obj.Entity;
 
-                // GetOrders(false, false) may not include every order. If the base order is not
+                // GetOrders() returns only orders that are not deleted. If the base order is not
                 // returned, nothing is sent.
-                var order = PluginContext.Operations.GetOrders(false, false)
+                var order = PluginContext.Operations.GetOrders()
                     .Where(o => o.Id == kitchenOrder.BaseOrderId).FirstOrDefault();
 
                 if (order == null || order.BillTime == null)

@@ -89,7 +89,7 @@ namespace Get.Plugin.CashierChooser
         {
             var settings = Properties.Settings.Default;
 
-            var users = PluginContext.Operations.GetUsers(false)
+            var users = PluginContext.Operations.GetUsers()
                 .Where(i => !string.IsNullOrEmpty(i.InsuranceNumber))
                 .ToList();
 

@@ -62,7 +62,7 @@ namespace Get.Plugin.CashierChooser
         {
             try
             {
-                List<string> matchingUsers = CashierChooserPlugin.GetUsersWithMatchingInsuranceNumber();
+                List<string> matchingUsers = CashierSelectionHandler.GetUsersWithMatchingInsuranceNumber();
                 var currentUser = PluginContext.Operations.GetCurrentUser();
 
                 // skip this process if current user has a matching insurance number

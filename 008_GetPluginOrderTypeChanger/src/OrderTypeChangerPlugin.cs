@@ -41,7 +41,7 @@ namespace Get.Plugin.OrderTypeChanger
                 }
 
                 _deliveryOrderType = GetOrderTypeById(deliveryOrderTypeId, OrderServiceTypes.DeliveryByCourier);
-                _pickupOrderType = GetOrderTypeById(pickupOrderTypeId, OrderServiceTypes.PickUp);
+                _pickupOrderType = GetOrderTypeById(pickupOrderTypeId, OrderServiceTypes.DeliveryByClient);
                 PrintOrderTypes();
 
                 var subscriptions = new CompositeDisposable();
@@ -49,7 +49,7 @@ namespace Get.Plugin.OrderTypeChanger
                 // Only newly inserted orders that have at least one externally processed payment
                 // are handled. Later edits of the same order are ignored.
                 subscriptions.Add(PluginContext.Notifications.OrderChanged
-                    .Where(e => e.EventType == EntityEventType.Inserted)
+                    .Where(e => e.EventType == EntityEventType.Created)
                     .Select(e => e.Entity)
                     .Where(o => o.Payments.Any(i => i.IsProcessedExternally))
                     .Subscribe(OnOrderCreated));
@@ -150,7 +150,7 @@ namespace Get.Plugin.OrderTypeChanger
                 {
                     UpdateOrderType(order, _deliveryOrderType);
                 }
-                else if (order.OrderType.OrderServiceType == OrderServiceTypes.PickUp && order.OrderType != _pickupOrderType)
+                else if (order.OrderType.OrderServiceType == OrderServiceTypes.DeliveryByClient && order.OrderType != _pickupOrderType)
                 {
                     UpdateOrderType(order, _pickupOrderType);
                 }

@@ -2,7 +2,7 @@ using System;
 using System.Security.Permissions;
 using System.Runtime.Serialization;
 
-namespace Brarovo.Front.Api.V6.UI
+namespace Brarovo.Front.Api.UI
 {
 	/// <summary>
 	/// Настройки расширенного ввода.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace Brarovo.Front.Api.V6.Data.View
+namespace Brarovo.Front.Api.Data.View
 {
 	/// <summary>
 	/// Интерфейс результата ввода данных, полученных со штрих кода.

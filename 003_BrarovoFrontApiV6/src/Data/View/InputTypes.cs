@@ -1,6 +1,6 @@
 using System;
 
-namespace Brarovo.Front.Api.V6.Data.View
+namespace Brarovo.Front.Api.Data.View
 {
 	/// <summary>
 	/// Типы возможного ввода.

@@ -23,6 +23,7 @@ using Brarovo.Front.Api.Devices;
 using Brarovo.Front.Api.Devices.ChequeTaskProcessor;
 using Brarovo.Front.Api.Editors;
 using Brarovo.Front.Api.RemotingHelpers;
+using Brarovo.Front.Api.UI;
 
 namespace Brarovo.Front.Api
 {
@@ -50,6 +51,24 @@ namespace Brarovo.Front.Api
         /// не существует, либо пользователь заблокирован или уволен.</exception>
         [NotNull]
         IUser GetUser([NotNull] ICredentials credentials);
+
+        /// <summary>
+        /// Возвращает пользователя, работающего на терминале.
+        /// </summary>
+        [NotNull]
+        IUser GetCurrentUser();
+
+        /// <summary>
+        /// Возвращает учетные данные, с которыми плагин обращается к службе операций от имени текущего пользователя.
+        /// </summary>
+        [NotNull]
+        ICredentials GetDefaultCredentials();
+
+        /// <summary>
+        /// Вызывает <paramref name="edit"/> для заказа, открытого на экране редактирования.
+        /// </summary>
+        /// <returns>false, если открытого заказа нет.</returns>
+        bool TryEditCurrentOrder([NotNull] Action<(IOrder order, IOperationService operationService, IViewManager viewManager)> edit);
 
         /// <summary>
         /// Возвращает доставки, изменённые начиная с указанной <paramref name="revisionFrom">ревизии</paramref>.

@@ -1,0 +1,6 @@
+namespace Brarovo.Front.Api.Data.Assortment
+{
+    public interface IProductSize
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Brarovo.Front.Api.Data.Brd
+{
+    public enum ClientFields
+    {
+        All
+    }
+}

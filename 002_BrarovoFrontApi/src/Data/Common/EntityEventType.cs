@@ -1,0 +1,9 @@
+namespace Brarovo.Front.Api.Data.Common
+{
+    public enum EntityEventType
+    {
+        Created,
+        Updated,
+        Removed
+    }
+}

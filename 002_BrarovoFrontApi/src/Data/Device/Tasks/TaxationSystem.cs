@@ -1,0 +1,8 @@
+namespace Brarovo.Front.Api.Data.Device.Tasks
+{
+    public enum TaxationSystem
+    {
+        Common,
+        Simplified
+    }
+}

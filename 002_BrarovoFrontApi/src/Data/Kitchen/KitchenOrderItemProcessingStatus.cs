@@ -1,0 +1,10 @@
+namespace Brarovo.Front.Api.Data.Kitchen
+{
+    public enum KitchenOrderItemProcessingStatus
+    {
+        IDLE,
+        PROCESSING,
+        COOKED,
+        COMPLETED
+    }
+}

@@ -1,0 +1,7 @@
+namespace Brarovo.Front.Api.Data.Orders
+{
+    public enum OrderItemCourse
+    {
+        MainCourse
+    }
+}

@@ -1,0 +1,9 @@
+namespace Brarovo.Front.Api.Data.Orders
+{
+    public enum OrderServiceTypes
+    {
+        Common,
+        DeliveryByCourier,
+        DeliveryByClient
+    }
+}

@@ -1,0 +1,10 @@
+namespace Brarovo.Front.Api.Data.Orders
+{
+    public enum OrderStatus
+    {
+        New,
+        Bill,
+        Closed,
+        Deleted
+    }
+}

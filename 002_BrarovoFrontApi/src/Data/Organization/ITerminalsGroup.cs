@@ -1,0 +1,9 @@
+using System;
+
+namespace Brarovo.Front.Api.Data.Organization
+{
+    public interface ITerminalsGroup
+    {
+        Guid Id { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Brarovo.Front.Api.Data.Organization.Sections
+{
+    public interface ISectionSchema
+    {
+    }
+}

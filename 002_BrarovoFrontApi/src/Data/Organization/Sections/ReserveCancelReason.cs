@@ -1,0 +1,7 @@
+namespace Brarovo.Front.Api.Data.Organization.Sections
+{
+    public enum ReserveCancelReason
+    {
+        Other
+    }
+}

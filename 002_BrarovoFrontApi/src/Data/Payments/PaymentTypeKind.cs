@@ -1,0 +1,9 @@
+namespace Brarovo.Front.Api.Data.Payments
+{
+    public enum PaymentTypeKind
+    {
+        Cash,
+        Card,
+        External
+    }
+}

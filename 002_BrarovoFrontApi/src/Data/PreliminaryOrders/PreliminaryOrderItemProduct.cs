@@ -1,0 +1,6 @@
+namespace Brarovo.Front.Api.Data.PreliminaryOrders
+{
+    public class PreliminaryOrderItemProduct
+    {
+    }
+}

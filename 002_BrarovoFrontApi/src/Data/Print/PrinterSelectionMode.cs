@@ -1,0 +1,7 @@
+namespace Brarovo.Front.Api.Data.Print
+{
+    public enum PrinterSelectionMode
+    {
+        Default
+    }
+}

@@ -1,0 +1,7 @@
+namespace Brarovo.Front.Api.Data.Search
+{
+    public enum SearchType
+    {
+        Prefix
+    }
+}

@@ -1,0 +1,6 @@
+namespace Brarovo.Front.Api.Data.Taxes
+{
+    public interface ITaxCategory
+    {
+    }
+}

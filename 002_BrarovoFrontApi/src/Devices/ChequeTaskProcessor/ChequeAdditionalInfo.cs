@@ -1,0 +1,6 @@
+namespace Brarovo.Front.Api.Devices.ChequeTaskProcessor
+{
+    public class ChequeAdditionalInfo
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Brarovo.Front.Api.Editors.Stubs
+{
+    public interface IOrderCompoundItemComponentStub : IOrderItemStub
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Brarovo.Front.Api.Exceptions
+{
+    [Serializable]
+    public class EntityAlreadyInUseException : FrontApiException
+    {
+        public EntityAlreadyInUseException() {}
+        public EntityAlreadyInUseException(string message) : base(message) {}
+        protected EntityAlreadyInUseException(SerializationInfo info, StreamingContext context) : base(info, context) {}
+    }
+}

@@ -1,0 +1,8 @@
+namespace Brarovo.Front.Api.UI
+{
+    public enum ButtonWidth
+    {
+        Normal,
+        Double
+    }
+}
