@@ -1,0 +1,79 @@
+// Stand-in host: the members of IOperationService that the plugins call, over the scenario's data.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Brarovo.Front.Api;
+using Brarovo.Front.Api.Data.Orders;
+using Brarovo.Front.Api.Data.Security;
+using Brarovo.Front.Api.Editors;
+using Brarovo.Front.Api.Editors.Stubs;
+using Brarovo.Front.Api.Exceptions;
+
+namespace FrontHost
+{
+    public class Operations
+    {
+        private readonly Scenario scenario;
+        private readonly HostOptions options;
+        private readonly Action<string> print;
+
+        public Operations(Scenario scenario, HostOptions options, Action<string> print)
+        {
+            this.scenario = scenario;
+            this.options = options;
+            this.print = print;
+        }
+
+        public User CurrentUser => scenario.Users.Single(u => u.Name == scenario.CurrentUser);
+
+        public ICredentials GetDefaultCredentials() => new Credentials(CurrentUser);
+
+        public IReadOnlyList<IOrderType> GetOrderTypes() => scenario.OrderTypes;
+
+        public IDeliveryOrder TryGetDeliveryOrderById(Guid id) => scenario.Orders.SingleOrDefault(o => o.Id == id && o.IsDelivery);
+
+        public void AddErrorMessage(string message, string sender) => print($"[message] error from {sender}: {message}");
+        public void AddNotificationMessage(string message, string sender) => print($"[message] notice from {sender}: {message}");
+
+        public IEditSession CreateEditSession() => StandIn.For<IEditSession>(new EditSession(print));
+
+        public ISubmittedEntities SubmitChanges(ICredentials credentials, IEditSession editSession)
+        {
+            if (options.BusySubmits > 0)
+            {
+                options.BusySubmits--;
+                print("[host] submit refused: the order is in use");
+                throw new EntityAlreadyInUseException("The order is in use on another terminal.");
+            }
+            StandIn.TargetOf<EditSession>(editSession).Apply(((Credentials)credentials).User);
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// Keeps the changes of an edit session and applies them on SubmitChanges.
+    /// </summary>
+    public class EditSession
+    {
+        private readonly List<Action> changes = new List<Action>();
+        private readonly Action<string> print;
+
+        public EditSession(Action<string> print)
+        {
+            this.print = print;
+        }
+
+        public void SetOrderType(IOrderType orderType, IOrderStub order) => changes.Add(() =>
+        {
+            var o = (Order)order;
+            o.OrderType = orderType;
+            print($"[host] order #{o.Number}: order type set to '{orderType.Name}'");
+        });
+
+        public void Apply(User user)
+        {
+            print($"[host] edit session submitted by {user.Name}");
+            changes.ForEach(c => c.Invoke());
+        }
+    }
+}

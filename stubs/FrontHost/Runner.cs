@@ -1,0 +1,162 @@
+// Stand-in host: loads the plugin in the plugin's application domain, fills PluginContext, plays the
+// scenario's steps, disposes the plugin, and keeps a transcript of what it printed.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Configuration;
+using System.Linq;
+using System.Reactive.Concurrency;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Xml.Linq;
+using System.Xml.Serialization;
+using Brarovo.Front.Api;
+using Brarovo.Front.Api.Data.Cheques;
+using Brarovo.Front.Api.Data.Common;
+using Brarovo.Front.Api.Data.Kitchen;
+using Brarovo.Front.Api.Data.Orders;
+using Brarovo.Front.Api.Data.Screens;
+using Brarovo.Front.Api.UI;
+using Newtonsoft.Json.Linq;
+
+namespace FrontHost
+{
+    public class Runner : MarshalByRefObject
+    {
+        private readonly StringBuilder transcript = new StringBuilder();
+        private bool echo;
+        private volatile string shutdownReason;
+
+        public string Run(string pluginPath, string scenarioJson, HostOptions options, bool echoToConsole)
+        {
+            echo = echoToConsole;
+            var scenario = Scenario.Parse(scenarioJson);
+            var operations = new Operations(scenario, options, Print);
+            var notifications = new Notifications();
+            PluginContext.Initialize(StandIn.For<IOperationService>(operations), notifications,
+                StandIn.For<IIntegrationService>(new object()), new Log(Print), reason =>
+                {
+                    shutdownReason = reason ?? "";
+                    Print("[host] plugin asked to shut down: " + reason);
+                });
+
+            var assembly = Assembly.LoadFrom(pluginPath);
+            LoadSettings(assembly, pluginPath + ".config", scenario);
+            var type = assembly.GetExportedTypes().Single(t => typeof(IFrontPlugin).IsAssignableFrom(t));
+            Print("[host] starting " + type.FullName);
+            IFrontPlugin plugin;
+            try
+            {
+                plugin = (IFrontPlugin)Activator.CreateInstance(type);
+            }
+            catch (TargetInvocationException e)
+            {
+                Print("[host] plugin failed to start: " + e.InnerException);
+                return transcript.ToString();
+            }
+            foreach (var step in scenario.Steps.TakeWhile(s => shutdownReason == null))
+            {
+                Play(step, scenario, notifications);
+            }
+            plugin.Dispose();
+            Print("[host] plugin disposed");
+            return transcript.ToString();
+        }
+
+        /// <summary>
+        /// Gives the plugin's settings classes the values of its .dll.config, then the scenario's. The real
+        /// host runs the plugin with that configuration file; Mono's settings provider reads only the
+        /// entry program's, so the stand-in sets the values itself.
+        /// </summary>
+        private static void LoadSettings(Assembly assembly, string configPath, Scenario scenario)
+        {
+            var config = XDocument.Load(configPath);
+            foreach (var type in assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(ApplicationSettingsBase))))
+            {
+                var settings = (ApplicationSettingsBase)type.GetProperty("Default").GetValue(null);
+                var values = config.Descendants(type.FullName).Elements("setting")
+                    .ToDictionary(e => (string)e.Attribute("name"), e => e.Element("value").Nodes().Single());
+                foreach (var setting in scenario.Settings ?? new Dictionary<string, JToken>())
+                {
+                    values[setting.Key] = setting.Value is JArray array
+                        ? (XNode)new XElement("ArrayOfString", array.Select(v => new XElement("string", (string)v)))
+                        : new XText((string)setting.Value);
+                }
+                foreach (var value in values.Where(v => settings.Properties[v.Key] != null))
+                {
+                    var propertyType = settings.Properties[value.Key].PropertyType;
+                    settings[value.Key] = value.Value is XElement xml
+                        ? new XmlSerializer(propertyType).Deserialize(xml.CreateReader())
+                        : TypeDescriptor.GetConverter(propertyType).ConvertFromInvariantString(((XText)value.Value).Value);
+                }
+            }
+        }
+
+        private void Play(Step step, Scenario scenario, Notifications notifications)
+        {
+            switch (step.Do)
+            {
+                case "wait":
+                    Thread.Sleep(step.Ms);
+                    break;
+                case "orderChanged":
+                    var order = scenario.Orders.Single(o => o.Id == step.Id);
+                    Print($"[host] order #{order.Number} {step.Event}");
+                    notifications.OrderChangedSubject.OnNext(new EntityChangedEventArgs<IOrder>(
+                        order, (EntityEventType)Enum.Parse(typeof(EntityEventType), step.Event)));
+                    break;
+                default:
+                    throw new NotSupportedException("Unknown scenario step " + step.Do);
+            }
+        }
+
+        private void Print(string line)
+        {
+            lock (transcript)
+            {
+                transcript.AppendLine(line);
+                if (echo)
+                {
+                    Console.WriteLine(line);
+                }
+            }
+        }
+
+        private class Log : ILog
+        {
+            private readonly Action<string> print;
+
+            public Log(Action<string> print)
+            {
+                this.print = print;
+            }
+
+            public void Info(string message) => print("[log] INFO " + message);
+            public void InfoFormat(string format, params object[] args) => Info(string.Format(format, args));
+            public void Warn(string message) => print("[log] WARN " + message);
+            public void WarnFormat(string format, params object[] args) => Warn(string.Format(format, args));
+            public void Error(string message) => print("[log] ERROR " + message);
+            public void Error(string message, Exception exception) => Error(message + " " + exception);
+            public void ErrorFormat(string format, params object[] args) => Error(string.Format(format, args));
+        }
+
+        /// <summary>
+        /// Each subscription is called on a thread of its own, so a plugin that waits in one handler
+        /// still gets the other notifications.
+        /// </summary>
+        private class Notifications : INotificationService
+        {
+            public readonly Subject<EntityChangedEventArgs<IOrder>> OrderChangedSubject = new Subject<EntityChangedEventArgs<IOrder>>();
+
+            public IObservable<EntityChangedEventArgs<IOrder>> OrderChanged => OrderChangedSubject.ObserveOn(new EventLoopScheduler());
+            public IObservable<EntityChangedEventArgs<IDeliveryOrder>> DeliveryOrderChanged => Observable.Never<EntityChangedEventArgs<IDeliveryOrder>>();
+            public IObservable<EntityChangedEventArgs<IKitchenOrder>> KitchenOrderChanged => Observable.Never<EntityChangedEventArgs<IKitchenOrder>>();
+            public IObservable<IScreen> ScreenChanged => Observable.Never<IScreen>();
+            public IObservable<ICafeSession> CafeSessionClosing => Observable.Never<ICafeSession>();
+            public IDisposable SubscribeOnCashChequePrinting(Func<Guid, CashCheque> handler) => throw new NotSupportedException();
+        }
+    }
+}

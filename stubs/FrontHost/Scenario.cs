@@ -1,0 +1,49 @@
+// Stand-in host: the scenario file, what the host keeps in memory and the steps it plays (README).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace FrontHost
+{
+    public class Scenario
+    {
+        /// <summary>Values that replace those of the plugin's .dll.config.</summary>
+        public Dictionary<string, JToken> Settings { get; set; }
+        public List<User> Users { get; set; } = new List<User>();
+        /// <summary>Name of the user working at the terminal.</summary>
+        public string CurrentUser { get; set; }
+        public List<OrderType> OrderTypes { get; set; } = new List<OrderType>();
+        public List<PaymentType> PaymentTypes { get; set; } = new List<PaymentType>();
+        public List<Product> Products { get; set; } = new List<Product>();
+        public List<Order> Orders { get; set; } = new List<Order>();
+        public List<Step> Steps { get; set; } = new List<Step>();
+
+        public static Scenario Parse(string json)
+        {
+            var scenario = JsonConvert.DeserializeObject<Scenario>(json);
+            foreach (var order in scenario.Orders)
+            {
+                order.Link(scenario);
+            }
+            return scenario;
+        }
+
+        public Product ProductByNumber(string number) => Products.Single(p => p.Number == number);
+    }
+
+    /// <summary>
+    /// One step of the scenario: "do" names it, the other fields are its arguments.
+    /// </summary>
+    public class Step
+    {
+        public string Do { get; set; }
+        /// <summary>orderChanged: Created, Updated or Removed.</summary>
+        public string Event { get; set; }
+        /// <summary>The entity the step is about.</summary>
+        public Guid Id { get; set; }
+        /// <summary>wait: milliseconds.</summary>
+        public int Ms { get; set; }
+    }
+}
