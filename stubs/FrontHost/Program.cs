@@ -25,9 +25,6 @@ namespace FrontHost
     [Serializable]
     public class HostOptions
     {
-        /// <summary>The host refuses to register the plugin's processors with this exception type name.</summary>
-        public string RefuseRegistration { get; set; }
-
         /// <summary>So many SubmitChanges calls in a row find the entity busy.</summary>
         public int BusySubmits { get; set; }
     }
