@@ -85,6 +85,7 @@ namespace FrontHost
         public Guid DeliveryId { get; set; }
         public string ExternalNumber { get; set; }
         public DateTime ExpectedDeliverTime { get; set; }
+        public DateTime? ConfirmTime { get; set; }
 
         public decimal FullSum => Items.Sum(i => i is IOrderProductItem p ? p.ResultSum : 0m);
         public decimal ResultSum => FullSum;

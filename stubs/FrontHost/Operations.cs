@@ -28,11 +28,19 @@ namespace FrontHost
 
         public ICredentials GetDefaultCredentials() => new Credentials(CurrentUser);
 
+        public ICredentials AuthenticateByPin(string pin) =>
+            new Credentials(scenario.Users.SingleOrDefault(u => u.Pin == pin) ?? throw new AuthenticationException("No user has this PIN."));
+
         public IReadOnlyList<IOrderType> GetOrderTypes() => scenario.OrderTypes;
+
+        public IOrderType TryGetOrderTypeById(Guid id) => scenario.OrderTypes.SingleOrDefault(t => t.Id == id);
 
         public IDeliveryOrder TryGetDeliveryOrderById(Guid id) => scenario.Orders.SingleOrDefault(o => o.Id == id && o.IsDelivery);
 
+        public IDeliveryOrder GetDeliveryOrderById(Guid id) => TryGetDeliveryOrderById(id) ?? throw new ArgumentException("No delivery " + id);
+
         public void AddErrorMessage(string message, string sender) => print($"[message] error from {sender}: {message}");
+        public void AddWarningMessage(string message, string sender) => print($"[message] warning from {sender}: {message}");
         public void AddNotificationMessage(string message, string sender) => print($"[message] notice from {sender}: {message}");
 
         public IEditSession CreateEditSession() => StandIn.For<IEditSession>(new EditSession(print));
@@ -68,6 +76,13 @@ namespace FrontHost
             var o = (Order)order;
             o.OrderType = orderType;
             print($"[host] order #{o.Number}: order type set to '{orderType.Name}'");
+        });
+
+        public void ChangeDeliveryConfirmTime(DateTime confirmTime, IDeliveryOrder delivery) => changes.Add(() =>
+        {
+            var o = (Order)delivery;
+            o.ConfirmTime = confirmTime;
+            print($"[host] delivery #{o.Number}: confirmed at {confirmTime:HH:mm:ss}");
         });
 
         public void Apply(User user)

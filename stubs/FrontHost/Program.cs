@@ -41,16 +41,11 @@ namespace FrontHost
                 ApplicationBase = Path.GetDirectoryName(new Uri(typeof(Host).Assembly.CodeBase).LocalPath),
                 ConfigurationFile = pluginPath + ".config"
             };
+            // The domain is not unloaded: a plugin's own loop may still run in it, and Mono aborts when a
+            // domain is unloaded under a running thread.
             var domain = AppDomain.CreateDomain("plugin", null, setup);
-            try
-            {
-                var runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
-                return runner.Run(pluginPath, scenarioJson, options, echo != null);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            var runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+            return runner.Run(pluginPath, scenarioJson, options, echo != null);
         }
     }
 }

@@ -103,10 +103,18 @@ namespace FrontHost
                     Thread.Sleep(step.Ms);
                     break;
                 case "orderChanged":
+                case "deliveryChanged":
                     var order = scenario.Orders.Single(o => o.Id == step.Id);
-                    Print($"[host] order #{order.Number} {step.Event}");
-                    notifications.OrderChangedSubject.OnNext(new EntityChangedEventArgs<IOrder>(
-                        order, (EntityEventType)Enum.Parse(typeof(EntityEventType), step.Event)));
+                    var eventType = (EntityEventType)Enum.Parse(typeof(EntityEventType), step.Event);
+                    Print($"[host] {(step.Do == "orderChanged" ? "order" : "delivery")} #{order.Number} {step.Event}");
+                    if (step.Do == "orderChanged")
+                    {
+                        notifications.OrderChangedSubject.OnNext(new EntityChangedEventArgs<IOrder>(order, eventType));
+                    }
+                    else
+                    {
+                        notifications.DeliveryOrderChangedSubject.OnNext(new EntityChangedEventArgs<IDeliveryOrder>(order, eventType));
+                    }
                     break;
                 default:
                     throw new NotSupportedException("Unknown scenario step " + step.Do);
@@ -152,7 +160,9 @@ namespace FrontHost
             public readonly Subject<EntityChangedEventArgs<IOrder>> OrderChangedSubject = new Subject<EntityChangedEventArgs<IOrder>>();
 
             public IObservable<EntityChangedEventArgs<IOrder>> OrderChanged => OrderChangedSubject.ObserveOn(new EventLoopScheduler());
-            public IObservable<EntityChangedEventArgs<IDeliveryOrder>> DeliveryOrderChanged => Observable.Never<EntityChangedEventArgs<IDeliveryOrder>>();
+            public readonly Subject<EntityChangedEventArgs<IDeliveryOrder>> DeliveryOrderChangedSubject = new Subject<EntityChangedEventArgs<IDeliveryOrder>>();
+
+            public IObservable<EntityChangedEventArgs<IDeliveryOrder>> DeliveryOrderChanged => DeliveryOrderChangedSubject.ObserveOn(new EventLoopScheduler());
             public IObservable<EntityChangedEventArgs<IKitchenOrder>> KitchenOrderChanged => Observable.Never<EntityChangedEventArgs<IKitchenOrder>>();
             public IObservable<IScreen> ScreenChanged => Observable.Never<IScreen>();
             public IObservable<ICafeSession> CafeSessionClosing => Observable.Never<ICafeSession>();
