@@ -6,6 +6,7 @@ using Brarovo.Front.Api.Data.Assortment;
 using Brarovo.Front.Api.Data.Brd;
 using Brarovo.Front.Api.Data.Orders;
 using Brarovo.Front.Api.Data.Payments;
+using Brarovo.Front.Api.Data.Screens;
 using Brarovo.Front.Api.Data.Security;
 using Newtonsoft.Json;
 
@@ -17,6 +18,19 @@ namespace FrontHost
         public string Name { get; set; }
         public string Pin { get; set; }
         public string InsuranceNumber { get; set; }
+    }
+
+    public class Screen : IScreen
+    {
+        public override string ToString() => "screen";
+    }
+
+    public class OrderEditScreen : Screen, IOrderEditScreen
+    {
+    }
+
+    public class CafeSession : ICafeSession
+    {
     }
 
     public class Credentials : ICredentials

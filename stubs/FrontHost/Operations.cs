@@ -2,12 +2,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Disposables;
 using Brarovo.Front.Api;
 using Brarovo.Front.Api.Data.Orders;
 using Brarovo.Front.Api.Data.Security;
+using Brarovo.Front.Api.Devices;
 using Brarovo.Front.Api.Editors;
 using Brarovo.Front.Api.Editors.Stubs;
 using Brarovo.Front.Api.Exceptions;
+using Brarovo.Front.Api.UI;
 
 namespace FrontHost
 {
@@ -26,6 +29,39 @@ namespace FrontHost
 
         public User CurrentUser => scenario.Users.Single(u => u.Name == scenario.CurrentUser);
 
+        /// <summary>The order open on the order edit screen.</summary>
+        public Order CurrentOrder { get; set; }
+
+        /// <summary>This object as the plugins see it.</summary>
+        public IOperationService Self { get; set; }
+
+        public IViewManager ViewManager { get; set; }
+
+        public List<IChequeTaskProcessor> ChequeTaskProcessors { get; } = new List<IChequeTaskProcessor>();
+
+        public IUser GetCurrentUser() => CurrentUser;
+
+        public IReadOnlyList<IUser> GetUsers() => scenario.Users;
+
+        public bool TryEditCurrentOrder(Action<(IOrder order, IOperationService operationService, IViewManager viewManager)> edit)
+        {
+            if (CurrentOrder == null)
+            {
+                return false;
+            }
+            edit((CurrentOrder, Self, ViewManager));
+            return true;
+        }
+
+        public IOrder GetOrderById(Guid id) => scenario.Orders.Single(o => o.Id == id);
+
+        public IDisposable RegisterChequeTaskProcessor(IChequeTaskProcessor processor)
+        {
+            ChequeTaskProcessors.Add(processor);
+            print("[host] cheque task processor registered");
+            return Disposable.Create(() => ChequeTaskProcessors.Remove(processor));
+        }
+
         public ICredentials GetDefaultCredentials() => new Credentials(CurrentUser);
 
         public ICredentials AuthenticateByPin(string pin) =>
@@ -40,8 +76,10 @@ namespace FrontHost
         public IDeliveryOrder GetDeliveryOrderById(Guid id) => TryGetDeliveryOrderById(id) ?? throw new ArgumentException("No delivery " + id);
 
         public void AddErrorMessage(string message, string sender) => print($"[message] error from {sender}: {message}");
+        public void AddErrorMessage(string message, string sender, TimeSpan? timeout) => AddErrorMessage(message, sender);
         public void AddWarningMessage(string message, string sender) => print($"[message] warning from {sender}: {message}");
         public void AddNotificationMessage(string message, string sender) => print($"[message] notice from {sender}: {message}");
+        public void AddNotificationMessage(string message, string sender, TimeSpan? timeout) => AddNotificationMessage(message, sender);
 
         public IEditSession CreateEditSession() => StandIn.For<IEditSession>(new EditSession(print));
 

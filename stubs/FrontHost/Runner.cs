@@ -16,6 +16,8 @@ using System.Xml.Serialization;
 using Brarovo.Front.Api;
 using Brarovo.Front.Api.Data.Cheques;
 using Brarovo.Front.Api.Data.Common;
+using Brarovo.Front.Api.Data.Device;
+using Brarovo.Front.Api.Data.Device.Tasks;
 using Brarovo.Front.Api.Data.Kitchen;
 using Brarovo.Front.Api.Data.Orders;
 using Brarovo.Front.Api.Data.Screens;
@@ -35,8 +37,10 @@ namespace FrontHost
             echo = echoToConsole;
             var scenario = Scenario.Parse(scenarioJson);
             var operations = new Operations(scenario, options, Print);
+            operations.Self = StandIn.For<IOperationService>(operations);
+            operations.ViewManager = StandIn.For<IViewManager>(new ViewManager(scenario.Answers, Print));
             var notifications = new Notifications();
-            PluginContext.Initialize(StandIn.For<IOperationService>(operations), notifications,
+            PluginContext.Initialize(operations.Self, notifications,
                 StandIn.For<IIntegrationService>(new object()), new Log(Print), reason =>
                 {
                     shutdownReason = reason ?? "";
@@ -59,7 +63,7 @@ namespace FrontHost
             }
             foreach (var step in scenario.Steps.TakeWhile(s => shutdownReason == null))
             {
-                Play(step, scenario, notifications);
+                Play(step, scenario, operations, notifications);
             }
             plugin.Dispose();
             Print("[host] plugin disposed");
@@ -95,7 +99,7 @@ namespace FrontHost
             }
         }
 
-        private void Play(Step step, Scenario scenario, Notifications notifications)
+        private void Play(Step step, Scenario scenario, Operations operations, Notifications notifications)
         {
             switch (step.Do)
             {
@@ -115,6 +119,28 @@ namespace FrontHost
                     {
                         notifications.DeliveryOrderChangedSubject.OnNext(new EntityChangedEventArgs<IDeliveryOrder>(order, eventType));
                     }
+                    break;
+                case "screenChanged":
+                    Screen screen = step.Screen == "OrderEdit" ? new OrderEditScreen() : new Screen();
+                    operations.CurrentOrder = step.Screen == "OrderEdit" ? scenario.Orders.Single(o => o.Id == step.Id) : null;
+                    Print($"[host] screen {step.Screen}");
+                    notifications.ScreenChangedSubject.OnNext(screen);
+                    break;
+                case "userChanged":
+                    scenario.CurrentUser = step.Name;
+                    Print($"[host] user {step.Name} at the terminal");
+                    break;
+                case "cafeSessionClosing":
+                    Print("[host] cafe session closing");
+                    notifications.CafeSessionClosingSubject.OnNext(new CafeSession());
+                    break;
+                case "chequeTask":
+                    var user = operations.CurrentUser;
+                    var task = new ChequeTask(Guid.NewGuid(), user.Name, user.Id, null);
+                    var cashier = operations.ChequeTaskProcessors
+                        .Select(p => p.BeforeDoCheckAction(task, null, new CashRegisterChequeExtensions(), operations.ViewManager)?.CashierName)
+                        .LastOrDefault(name => name != null) ?? user.Name;
+                    Print($"[host] cheque printed, cashier: {cashier}");
                     break;
                 default:
                     throw new NotSupportedException("Unknown scenario step " + step.Do);
@@ -164,8 +190,11 @@ namespace FrontHost
 
             public IObservable<EntityChangedEventArgs<IDeliveryOrder>> DeliveryOrderChanged => DeliveryOrderChangedSubject.ObserveOn(new EventLoopScheduler());
             public IObservable<EntityChangedEventArgs<IKitchenOrder>> KitchenOrderChanged => Observable.Never<EntityChangedEventArgs<IKitchenOrder>>();
-            public IObservable<IScreen> ScreenChanged => Observable.Never<IScreen>();
-            public IObservable<ICafeSession> CafeSessionClosing => Observable.Never<ICafeSession>();
+            public readonly Subject<IScreen> ScreenChangedSubject = new Subject<IScreen>();
+            public readonly Subject<ICafeSession> CafeSessionClosingSubject = new Subject<ICafeSession>();
+
+            public IObservable<IScreen> ScreenChanged => ScreenChangedSubject.ObserveOn(new EventLoopScheduler());
+            public IObservable<ICafeSession> CafeSessionClosing => CafeSessionClosingSubject.ObserveOn(new EventLoopScheduler());
             public IDisposable SubscribeOnCashChequePrinting(Func<Guid, CashCheque> handler) => throw new NotSupportedException();
         }
     }

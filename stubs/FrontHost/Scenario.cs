@@ -19,6 +19,8 @@ namespace FrontHost
         public List<Product> Products { get; set; } = new List<Product>();
         public List<Order> Orders { get; set; } = new List<Order>();
         public List<Step> Steps { get; set; } = new List<Step>();
+        /// <summary>What the user answers in the dialogs, in the order they open.</summary>
+        public Queue<JToken> Answers { get; set; } = new Queue<JToken>();
 
         public static Scenario Parse(string json)
         {
@@ -45,5 +47,9 @@ namespace FrontHost
         public Guid Id { get; set; }
         /// <summary>wait: milliseconds.</summary>
         public int Ms { get; set; }
+        /// <summary>screenChanged: OrderEdit, or any other screen.</summary>
+        public string Screen { get; set; }
+        /// <summary>userChanged: the user now at the terminal.</summary>
+        public string Name { get; set; }
     }
 }
