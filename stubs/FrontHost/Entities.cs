@@ -4,7 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Brarovo.Front.Api.Data.Assortment;
 using Brarovo.Front.Api.Data.Brd;
+using Brarovo.Front.Api.Data.Kitchen;
 using Brarovo.Front.Api.Data.Orders;
+using Brarovo.Front.Api.Data.Organization;
 using Brarovo.Front.Api.Data.Payments;
 using Brarovo.Front.Api.Data.Screens;
 using Brarovo.Front.Api.Data.Security;
@@ -67,10 +69,50 @@ namespace FrontHost
         public decimal Price { get; set; }
         /// <summary>Marked for mandatory labelling.</summary>
         public bool Marked { get; set; }
+        public CookingPlaceType CookingPlaceType { get; set; }
         public ICompoundItemTemplate Template => null;
-        public ICookingPlaceType CookingPlaceType => null;
+        ICookingPlaceType IProduct.CookingPlaceType => CookingPlaceType;
         public IOuterEconomicActivityNomenclatureCode OuterEconomicActivityNomenclatureCode => this;
         bool IOuterEconomicActivityNomenclatureCode.IsMarked => Marked;
+    }
+
+    public class CookingPlaceType : ICookingPlaceType
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+    }
+
+    public class Client : IClient
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public string Surname { get; set; }
+        public string CardNumber { get; set; }
+    }
+
+    public class Restaurant : IRestaurant
+    {
+        public Guid DepartmentId { get; set; }
+    }
+
+    public class TerminalsGroup : ITerminalsGroup
+    {
+        public Guid Id { get; set; }
+    }
+
+    public class KitchenOrder : IKitchenOrder
+    {
+        public Guid Id { get; set; }
+        public Guid BaseOrderId { get; set; }
+        public int Number { get; set; }
+        public List<KitchenItem> Items { get; set; } = new List<KitchenItem>();
+        IReadOnlyList<IKitchenOrderCookingItem> IKitchenOrder.Items => Items;
+    }
+
+    public class KitchenItem : IKitchenOrderCookingItem
+    {
+        public Guid BaseOrderItemId { get; set; }
+        public KitchenOrderItemProcessingStatus ProcessingStatus { get; set; }
     }
 
     /// <summary>

@@ -4,7 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Disposables;
 using Brarovo.Front.Api;
+using Brarovo.Front.Api.Data.Brd;
+using Brarovo.Front.Api.Data.Kitchen;
 using Brarovo.Front.Api.Data.Orders;
+using Brarovo.Front.Api.Data.Organization;
 using Brarovo.Front.Api.Data.Security;
 using Brarovo.Front.Api.Devices;
 using Brarovo.Front.Api.Editors;
@@ -54,6 +57,16 @@ namespace FrontHost
         }
 
         public IOrder GetOrderById(Guid id) => scenario.Orders.Single(o => o.Id == id);
+
+        public IReadOnlyList<IOrder> GetOrders() => scenario.Orders.Where(o => o.Status != OrderStatus.Deleted).ToList();
+
+        public IRestaurant GetHostRestaurant() => scenario.Restaurant;
+
+        public ITerminalsGroup GetHostTerminalsGroup() => scenario.TerminalsGroup;
+
+        public IClient GetClientById(Guid id) => scenario.Clients.Single(c => c.Id == id);
+
+        public IReadOnlyList<IKitchenOrder> GetKitchenOrders() => scenario.KitchenOrders;
 
         public IDisposable RegisterChequeTaskProcessor(IChequeTaskProcessor processor)
         {

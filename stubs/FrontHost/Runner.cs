@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Configuration;
 using System.Linq;
 using System.Reactive.Concurrency;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Reflection;
@@ -87,12 +88,12 @@ namespace FrontHost
                 {
                     values[setting.Key] = setting.Value is JArray array
                         ? (XNode)new XElement("ArrayOfString", array.Select(v => new XElement("string", (string)v)))
-                        : new XText((string)setting.Value);
+                        : setting.Value.Type == JTokenType.Null ? null : new XText((string)setting.Value);
                 }
                 foreach (var value in values.Where(v => settings.Properties[v.Key] != null))
                 {
                     var propertyType = settings.Properties[value.Key].PropertyType;
-                    settings[value.Key] = value.Value is XElement xml
+                    settings[value.Key] = value.Value == null ? null : value.Value is XElement xml
                         ? new XmlSerializer(propertyType).Deserialize(xml.CreateReader())
                         : TypeDescriptor.GetConverter(propertyType).ConvertFromInvariantString(((XText)value.Value).Value);
                 }
@@ -118,6 +119,19 @@ namespace FrontHost
                     else
                     {
                         notifications.DeliveryOrderChangedSubject.OnNext(new EntityChangedEventArgs<IDeliveryOrder>(order, eventType));
+                    }
+                    break;
+                case "kitchenOrderChanged":
+                    var kitchenOrder = scenario.KitchenOrders.Single(k => k.Id == step.Id);
+                    Print($"[host] kitchen order #{kitchenOrder.Number} {step.Event}");
+                    notifications.KitchenOrderChangedSubject.OnNext(new EntityChangedEventArgs<IKitchenOrder>(
+                        kitchenOrder, (EntityEventType)Enum.Parse(typeof(EntityEventType), step.Event)));
+                    break;
+                case "cashCheque":
+                    Print($"[host] cash cheque of order #{scenario.Orders.Single(o => o.Id == step.Id).Number} printed");
+                    foreach (var handler in notifications.CashChequePrinting.ToList())
+                    {
+                        Print("[host] printed after the cheque: " + handler(step.Id)?.AfterCheque);
                     }
                     break;
                 case "screenChanged":
@@ -189,13 +203,20 @@ namespace FrontHost
             public readonly Subject<EntityChangedEventArgs<IDeliveryOrder>> DeliveryOrderChangedSubject = new Subject<EntityChangedEventArgs<IDeliveryOrder>>();
 
             public IObservable<EntityChangedEventArgs<IDeliveryOrder>> DeliveryOrderChanged => DeliveryOrderChangedSubject.ObserveOn(new EventLoopScheduler());
-            public IObservable<EntityChangedEventArgs<IKitchenOrder>> KitchenOrderChanged => Observable.Never<EntityChangedEventArgs<IKitchenOrder>>();
+            public readonly Subject<EntityChangedEventArgs<IKitchenOrder>> KitchenOrderChangedSubject = new Subject<EntityChangedEventArgs<IKitchenOrder>>();
+            public readonly List<Func<Guid, CashCheque>> CashChequePrinting = new List<Func<Guid, CashCheque>>();
+
+            public IObservable<EntityChangedEventArgs<IKitchenOrder>> KitchenOrderChanged => KitchenOrderChangedSubject.ObserveOn(new EventLoopScheduler());
             public readonly Subject<IScreen> ScreenChangedSubject = new Subject<IScreen>();
             public readonly Subject<ICafeSession> CafeSessionClosingSubject = new Subject<ICafeSession>();
 
             public IObservable<IScreen> ScreenChanged => ScreenChangedSubject.ObserveOn(new EventLoopScheduler());
             public IObservable<ICafeSession> CafeSessionClosing => CafeSessionClosingSubject.ObserveOn(new EventLoopScheduler());
-            public IDisposable SubscribeOnCashChequePrinting(Func<Guid, CashCheque> handler) => throw new NotSupportedException();
+            public IDisposable SubscribeOnCashChequePrinting(Func<Guid, CashCheque> handler)
+            {
+                CashChequePrinting.Add(handler);
+                return Disposable.Create(() => CashChequePrinting.Remove(handler));
+            }
         }
     }
 }

@@ -18,6 +18,10 @@ namespace FrontHost
         public List<PaymentType> PaymentTypes { get; set; } = new List<PaymentType>();
         public List<Product> Products { get; set; } = new List<Product>();
         public List<Order> Orders { get; set; } = new List<Order>();
+        public List<Client> Clients { get; set; } = new List<Client>();
+        public List<KitchenOrder> KitchenOrders { get; set; } = new List<KitchenOrder>();
+        public Restaurant Restaurant { get; set; } = new Restaurant();
+        public TerminalsGroup TerminalsGroup { get; set; } = new TerminalsGroup();
         public List<Step> Steps { get; set; } = new List<Step>();
         /// <summary>What the user answers in the dialogs, in the order they open.</summary>
         public Queue<JToken> Answers { get; set; } = new Queue<JToken>();
@@ -41,7 +45,7 @@ namespace FrontHost
     public class Step
     {
         public string Do { get; set; }
-        /// <summary>orderChanged: Created, Updated or Removed.</summary>
+        /// <summary>orderChanged, deliveryChanged, kitchenOrderChanged: Created, Updated or Removed.</summary>
         public string Event { get; set; }
         /// <summary>The entity the step is about.</summary>
         public Guid Id { get; set; }

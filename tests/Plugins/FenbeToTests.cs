@@ -1,0 +1,85 @@
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Brarovo.Tests.Plugins
+{
+    public class FenbeToTests
+    {
+        private const string Plugin = "Get.Front.Plugin.FenbeTo";
+        private const string BilledKitchenOrder = "e0e0e0e0-0000-4000-8000-000000000031";
+        private const string UnbilledKitchenOrder = "e0e0e0e0-0000-4000-8000-000000000032";
+
+        private static string FreeUrl()
+        {
+            var socket = new TcpListener(IPAddress.Loopback, 0);
+            socket.Start();
+            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
+            socket.Stop();
+            return $"http://127.0.0.1:{port}";
+        }
+
+        private static JObject Scenario(string backUrl)
+        {
+            var scenario = HostRun.Example("FenbeTo");
+            scenario["settings"]["BackUrl"] = backUrl;
+            return scenario;
+        }
+
+        [Fact]
+        public void StartsWithItsNoticeAndWithoutQrUrlShowsItsError()
+        {
+            var started = HostRun.Plugin(Plugin, Scenario(FreeUrl()).StepsFor(0));
+            var scenario = Scenario(FreeUrl()).StepsFor(0);
+            scenario["settings"]["QrUrl"] = null;
+            var withoutQrUrl = HostRun.Plugin(Plugin, scenario);
+
+            Assert.Contains("DepartmetId: d0d0d0d0-0000-4000-8000-000000000001", started);
+            Assert.Contains("Плагин успешно запущен!", started);
+            Assert.Contains("Проверьте правильность URL в конфигурационном файле", withoutQrUrl);
+        }
+
+        [Fact]
+        public void BilledOrderIsPostedWithItsKitchenStates()
+        {
+            string url = FreeUrl();
+            using (var backend = new PostbackServer.PostbackServer(url + "/"))
+            {
+                HostRun.Plugin(Plugin, Scenario(url).StepsFor(1500, BilledKitchenOrder));
+
+                var body = JObject.Parse(backend.Bodies.Single());
+                Assert.Equal("7001", (string)body["cardNumber"]);
+                Assert.Equal(31, (int)body["orderNumber"]);
+                Assert.Equal("90909090-0000-4000-8000-000000000001", (string)body["groupId"]);
+                var items = body["items"].Select(i => $"{i["name"]}:{i["cookingState"]}:{i["type"]}");
+                Assert.Equal(new[] { "Бургер:2:food", "Кола:3:drink", "Пицца Маргарита:1:food", "Пицца Пепперони:1:food" }, items);
+            }
+        }
+
+        [Fact]
+        public void OrderWithoutBillTimeIsNotPostedAndAFailedPostIsOnlyLogged()
+        {
+            string url = FreeUrl();
+            using (var backend = new PostbackServer.PostbackServer(url + "/"))
+            {
+                HostRun.Plugin(Plugin, Scenario(url).StepsFor(1000, UnbilledKitchenOrder));
+
+                Assert.Empty(backend.Bodies);
+            }
+            var output = HostRun.Plugin(Plugin, Scenario(FreeUrl()).StepsFor(1500, BilledKitchenOrder));
+
+            Assert.Contains("[log] ERROR OnOrderChanged error", output);
+            Assert.DoesNotContain("[message] error", output);
+        }
+
+        [Fact]
+        public void CashChequeGetsTheQrCodeOfTheOrderStatusPage()
+        {
+            var output = HostRun.Plugin(Plugin, Scenario(FreeUrl()).StepsFor(0, "f0f0f0f0-0000-4000-8000-000000000031"));
+
+            Assert.Contains("<qrcode>https://qr.service.example/status?orderId=f0f0f0f0-0000-4000-8000-000000000031</qrcode>", output);
+        }
+    }
+}
