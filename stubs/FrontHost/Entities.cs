@@ -9,6 +9,7 @@ using Brarovo.Front.Api.Data.Orders;
 using Brarovo.Front.Api.Data.Organization;
 using Brarovo.Front.Api.Data.Payments;
 using Brarovo.Front.Api.Data.Screens;
+using Brarovo.Front.Api.Editors.Stubs;
 using Brarovo.Front.Api.Data.Security;
 using Newtonsoft.Json;
 
@@ -70,10 +71,84 @@ namespace FrontHost
         /// <summary>Marked for mandatory labelling.</summary>
         public bool Marked { get; set; }
         public CookingPlaceType CookingPlaceType { get; set; }
-        public ICompoundItemTemplate Template => null;
+        public Template Template { get; set; }
+        ICompoundItemTemplate IProduct.Template => Template;
         ICookingPlaceType IProduct.CookingPlaceType => CookingPlaceType;
         public IOuterEconomicActivityNomenclatureCode OuterEconomicActivityNomenclatureCode => this;
         bool IOuterEconomicActivityNomenclatureCode.IsMarked => Marked;
+    }
+
+    /// <summary>
+    /// A compound item template: the product is sold as a compound, with these modifiers.
+    /// </summary>
+    public class Template : ICompoundItemTemplate
+    {
+        public List<TemplateModifier> Modifiers { get; set; } = new List<TemplateModifier>();
+        public IProductScale Scale => null;
+
+        public IReadOnlyList<ISimpleModifier> SimpleModifiers(bool common) =>
+            Modifiers.Where(m => m.Common == common && m.Group == null).ToList();
+
+        public IReadOnlyList<IGroupModifier> GroupModifiers(bool common) => Modifiers
+            .Where(m => m.Common == common && m.Group != null)
+            .GroupBy(m => m.Group)
+            .Select(g => new GroupModifier { ProductGroup = new ProductGroup { Name = g.Key }, Items = g.ToList() })
+            .ToList();
+    }
+
+    /// <summary>
+    /// A modifier of a template: common to the compound or splittable (on each component), alone or in a group.
+    /// </summary>
+    public class TemplateModifier : ISimpleModifier, IChildModifier, ITemplatedModifierParams
+    {
+        [JsonProperty("product")]
+        public string Number { get; set; }
+        public bool Common { get; set; }
+        public string Group { get; set; }
+        [JsonIgnore]
+        public IProduct Product { get; set; }
+        public IProductGroup ProductGroup => null;
+        public int DefaultAmount => 0;
+    }
+
+    public class GroupModifier : IGroupModifier
+    {
+        public IProductGroup ProductGroup { get; set; }
+        public IReadOnlyList<IChildModifier> Items { get; set; }
+    }
+
+    public class ProductGroup : IProductGroup
+    {
+        public string Name { get; set; }
+    }
+
+    public class DiscountType : IDiscountType
+    {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
+        public bool Deleted { get; set; }
+        public bool IsActive { get; set; } = true;
+        public bool DiscountByFlexibleSum { get; set; }
+    }
+
+    public class DiscountItem : IDiscountItem
+    {
+        public IDiscountType DiscountType { get; set; }
+        public decimal Sum { get; set; }
+    }
+
+    public class Guest : INewOrderGuestItemStub
+    {
+        public string Name { get; set; }
+    }
+
+    public class Modifier : IOrderModifierItem
+    {
+        public IProduct Product { get; set; }
+        public IProductGroup Group { get; set; }
+        public decimal Amount { get; set; }
+        public decimal Price { get; set; }
+        public decimal ResultSum => Price * Amount;
     }
 
     public class CookingPlaceType : ICookingPlaceType
@@ -118,7 +193,7 @@ namespace FrontHost
     /// <summary>
     /// An order; one of a delivery service type is also a delivery.
     /// </summary>
-    public class Order : IDeliveryOrder
+    public class Order : IDeliveryOrder, INewOrderStub
     {
         public Guid Id { get; set; }
         public int Number { get; set; }
@@ -142,14 +217,18 @@ namespace FrontHost
         public string ExternalNumber { get; set; }
         public DateTime ExpectedDeliverTime { get; set; }
         public DateTime? ConfirmTime { get; set; }
+        public string OriginName { get; set; }
+        public List<Guest> Guests { get; } = new List<Guest>();
+        [JsonIgnore]
+        public List<IDiscountItem> Discounts { get; } = new List<IDiscountItem>();
 
-        public decimal FullSum => Items.Sum(i => i is IOrderProductItem p ? p.ResultSum : 0m);
-        public decimal ResultSum => FullSum;
+        public decimal FullSum => Items.Sum(i => i is ProductItem p ? p.ResultSum : ((CompoundItem)i).Sum);
+        public decimal ResultSum => FullSum - Discounts.Sum(d => ((DiscountItem)d).Sum);
         public bool IsDelivery => OrderType.OrderServiceType != OrderServiceTypes.Common;
 
         IReadOnlyList<IOrderItem> IOrder.Items => Items;
         IReadOnlyList<IPaymentItem> IOrder.Payments => Payments;
-        IReadOnlyList<IDiscountItem> IOrder.Discounts => new IDiscountItem[0];
+        IReadOnlyList<IDiscountItem> IOrder.Discounts => Discounts;
         IReadOnlyList<Guid> IOrder.CustomerIds => CustomerIds;
         IClient IDeliveryOrder.Client => null;
 
@@ -186,13 +265,15 @@ namespace FrontHost
             return new CompoundItem
             {
                 Id = Id, Deleted = Deleted, Amount = Amount,
-                PrimaryComponent = new Component(scenario.ProductByNumber(Primary)),
-                SecondaryComponent = Secondary == null ? null : new Component(scenario.ProductByNumber(Secondary))
+                PrimaryComponent = ComponentOf(scenario.ProductByNumber(Primary)),
+                SecondaryComponent = Secondary == null ? null : ComponentOf(scenario.ProductByNumber(Secondary))
             };
         }
+
+        private static Component ComponentOf(Product product) => new Component(product, product.Price);
     }
 
-    public class ProductItem : IOrderProductItem
+    public class ProductItem : IOrderProductItem, IOrderProductItemStub, IModifiable
     {
         public Guid Id { get; set; }
         public bool Deleted { get; set; }
@@ -200,32 +281,43 @@ namespace FrontHost
         public decimal Amount { get; set; }
         public decimal Price { get; set; }
         public decimal ResultSum => Price * Amount;
-        public List<IOrderModifierItem> AssignedModifiers { get; } = new List<IOrderModifierItem>();
-        IReadOnlyList<IOrderModifierItem> IOrderProductItem.AssignedModifiers => AssignedModifiers;
+        public List<IOrderModifierItem> Modifiers { get; } = new List<IOrderModifierItem>();
+        IReadOnlyList<IOrderModifierItem> IOrderProductItem.AssignedModifiers => Modifiers;
     }
 
-    public class CompoundItem : IOrderCompoundItem
+    public class CompoundItem : IOrderCompoundItem, IOrderCompoundItemStub, IModifiable
     {
-        public Guid Id { get; set; }
+        public Guid Id { get; set; } = Guid.NewGuid();
         public bool Deleted { get; set; }
-        public decimal Amount { get; set; }
+        public decimal Amount { get; set; } = 1;
         public IOrderCompoundItemComponent PrimaryComponent { get; set; }
         public IOrderCompoundItemComponent SecondaryComponent { get; set; }
-        public IReadOnlyList<IOrderModifierItem> CommonModifiers { get; } = new List<IOrderModifierItem>();
+        public List<IOrderModifierItem> Modifiers { get; } = new List<IOrderModifierItem>();
+        IReadOnlyList<IOrderModifierItem> IOrderCompoundItem.CommonModifiers => Modifiers;
+
+        public decimal Sum => (PrimaryComponent.Price + (SecondaryComponent?.Price ?? 0m)) * Amount
+            + Modifiers.Concat(PrimaryComponent.Modifiers).Sum(m => m.ResultSum);
     }
 
-    public class Component : IOrderCompoundItemComponent
+    public class Component : IOrderCompoundItemComponent, IOrderCompoundItemComponentStub, IModifiable
     {
-        public Component(Product product)
+        public Component(IProduct product, decimal price)
         {
             Product = product;
-            Price = product.Price;
+            Price = price;
         }
 
         public Guid Id { get; } = Guid.NewGuid();
         public IProduct Product { get; }
         public decimal Price { get; }
-        public IReadOnlyList<IOrderModifierItem> Modifiers { get; } = new List<IOrderModifierItem>();
+        public List<IOrderModifierItem> Modifiers { get; } = new List<IOrderModifierItem>();
+        IReadOnlyList<IOrderModifierItem> IOrderCompoundItemComponent.Modifiers => Modifiers;
+    }
+
+    /// <summary>An item that modifiers are added to.</summary>
+    public interface IModifiable
+    {
+        List<IOrderModifierItem> Modifiers { get; }
     }
 
     public class PaymentData

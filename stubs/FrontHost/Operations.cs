@@ -4,10 +4,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Disposables;
 using Brarovo.Front.Api;
+using Brarovo.Front.Api.Data.Assortment;
 using Brarovo.Front.Api.Data.Brd;
 using Brarovo.Front.Api.Data.Kitchen;
 using Brarovo.Front.Api.Data.Orders;
 using Brarovo.Front.Api.Data.Organization;
+using Brarovo.Front.Api.Data.Payments;
 using Brarovo.Front.Api.Data.Security;
 using Brarovo.Front.Api.Devices;
 using Brarovo.Front.Api.Editors;
@@ -68,6 +70,36 @@ namespace FrontHost
 
         public IReadOnlyList<IKitchenOrder> GetKitchenOrders() => scenario.KitchenOrders;
 
+        public IReadOnlyList<IProduct> GetActiveProducts() => scenario.Products;
+
+        public HierarchicalMenu GetHierarchicalMenu() => new HierarchicalMenu();
+
+        public IReadOnlyList<IPaymentType> GetPaymentTypes() => scenario.PaymentTypes;
+
+        public IReadOnlyList<IDiscountType> GetDiscountTypes() => scenario.DiscountTypes;
+
+        public IReadOnlyList<ITemplatedModifierParams> GetTemplatedModifiersParamsByProduct(IProduct product) =>
+            ((Product)product).Template?.Modifiers ?? new List<TemplateModifier>();
+
+        public IReadOnlyList<ISimpleModifier> GetCommonSimpleModifiersByCompoundItemTemplate(ICompoundItemTemplate template) =>
+            ((Template)template).SimpleModifiers(true);
+
+        public IReadOnlyList<ISimpleModifier> GetSplittableSimpleModifiersByCompoundItemTemplate(ICompoundItemTemplate template) =>
+            ((Template)template).SimpleModifiers(false);
+
+        public IReadOnlyList<IGroupModifier> GetCommonGroupModifiersByCompoundItemTemplate(ICompoundItemTemplate template) =>
+            ((Template)template).GroupModifiers(true);
+
+        public IReadOnlyList<IGroupModifier> GetSplittableGroupModifiersByCompoundItemTemplate(ICompoundItemTemplate template) =>
+            ((Template)template).GroupModifiers(false);
+
+        public void PayOrder(ICredentials credentials, IOrder order)
+        {
+            var o = (Order)order;
+            o.Status = OrderStatus.Closed;
+            print($"[host] order #{o.Number} paid: {o.ResultSum} by {string.Join(", ", o.Payments.Select(p => p.Type.Name + " " + p.Sum))}");
+        }
+
         public IDisposable RegisterChequeTaskProcessor(IChequeTaskProcessor processor)
         {
             ChequeTaskProcessors.Add(processor);
@@ -94,7 +126,7 @@ namespace FrontHost
         public void AddNotificationMessage(string message, string sender) => print($"[message] notice from {sender}: {message}");
         public void AddNotificationMessage(string message, string sender, TimeSpan? timeout) => AddNotificationMessage(message, sender);
 
-        public IEditSession CreateEditSession() => StandIn.For<IEditSession>(new EditSession(print));
+        public IEditSession CreateEditSession() => StandIn.For<IEditSession>(new EditSession(scenario, print));
 
         public ISubmittedEntities SubmitChanges(ICredentials credentials, IEditSession editSession)
         {
@@ -104,8 +136,9 @@ namespace FrontHost
                 print("[host] submit refused: the order is in use");
                 throw new EntityAlreadyInUseException("The order is in use on another terminal.");
             }
-            StandIn.TargetOf<EditSession>(editSession).Apply(((Credentials)credentials).User);
-            return null;
+            var session = StandIn.TargetOf<EditSession>(editSession);
+            session.Apply(((Credentials)credentials).User);
+            return StandIn.For<ISubmittedEntities>(session);
         }
     }
 
@@ -115,18 +148,111 @@ namespace FrontHost
     public class EditSession
     {
         private readonly List<Action> changes = new List<Action>();
+        private readonly Scenario scenario;
         private readonly Action<string> print;
 
-        public EditSession(Action<string> print)
+        public EditSession(Scenario scenario, Action<string> print)
         {
+            this.scenario = scenario;
             this.print = print;
         }
 
-        public void SetOrderType(IOrderType orderType, IOrderStub order) => changes.Add(() =>
+        public INewOrderStub CreateOrder(int? number, string originName)
+        {
+            var order = new Order { Id = Guid.NewGuid(), OriginName = originName };
+            changes.Add(() =>
+            {
+                order.Number = number ?? scenario.Orders.Select(o => o.Number).DefaultIfEmpty().Max() + 1;
+                scenario.Orders.Add(order);
+                print($"[host] order #{order.Number} created");
+            });
+            return order;
+        }
+
+        public void ChangeOrderOriginName(string originName, IOrderStub order) => Change(order, o =>
+        {
+            o.OriginName = originName;
+            return $"origin name '{originName}'";
+        });
+
+        public INewOrderGuestItemStub AddOrderGuest(string name, IOrderStub order)
+        {
+            var guest = new Guest { Name = name };
+            Change(order, o =>
+            {
+                o.Guests.Add(guest);
+                return $"guest '{name}'";
+            });
+            return guest;
+        }
+
+        public IOrderProductItemStub AddOrderProductItem(decimal amount, IProduct product, IOrderStub order, INewOrderGuestItemStub guest,
+            IProductSize productSize, OrderItemCourse course)
+        {
+            var item = new ProductItem { Id = Guid.NewGuid(), Product = product, Amount = amount, Price = product.Price };
+            Change(order, o =>
+            {
+                o.Items.Add(item);
+                return $"item '{product.Name}' x{amount} at {product.Price}";
+            });
+            return item;
+        }
+
+        public IOrderCompoundItemStub AddOrderCompoundItem(IProduct product, IOrderStub order, INewOrderGuestItemStub guest,
+            IProductSize productSize, OrderItemCourse course)
+        {
+            var item = new CompoundItem();
+            Change(order, o =>
+            {
+                o.Items.Add(item);
+                return $"compound item '{product.Name}'";
+            });
+            return item;
+        }
+
+        public IOrderCompoundItemComponentStub AddPrimaryComponent(IProduct product, IOrderStub order, IOrderCompoundItemStub compoundItem, decimal price)
+        {
+            var component = new Component(product, price);
+            Change(order, o =>
+            {
+                ((CompoundItem)compoundItem).PrimaryComponent = component;
+                return $"primary component '{product.Name}' at {price}";
+            });
+            return component;
+        }
+
+        public void AddOrderModifierItem(decimal amount, IProduct product, IProductGroup productGroup, IOrderStub order, IOrderItemStub parent, decimal price) =>
+            Change(order, o =>
+            {
+                ((IModifiable)parent).Modifiers.Add(new Modifier { Product = product, Group = productGroup, Amount = amount, Price = price });
+                return $"modifier '{product.Name}' x{amount} at {price} on the {(parent is Component ? "component" : "compound item")}";
+            });
+
+        public void AddExternalPaymentItem(Guid paymentId, decimal sum, bool isProcessed, IPaymentItemAdditionalData additionalData,
+            IPaymentType paymentType, IOrderStub order) => Change(order, o =>
+            {
+                o.Payments.Add(new PaymentItem { Type = paymentType, Sum = sum, IsProcessedExternally = isProcessed });
+                return $"external payment '{paymentType.Name}' {sum}{(isProcessed ? ", processed" : "")}";
+            });
+
+        public void AddFlexibleSumDiscount(decimal sum, IDiscountType discountType, IOrderStub order) => Change(order, o =>
+        {
+            o.Discounts.Add(new DiscountItem { DiscountType = discountType, Sum = sum });
+            return $"discount '{discountType.Name}' {sum}";
+        });
+
+        public IOrder Get(INewOrderStub order) => (Order)order;
+
+        private void Change(IOrderStub order, Func<Order, string> change) => changes.Add(() =>
         {
             var o = (Order)order;
+            print($"[host] order #{o.Number}: {change(o)}");
+        });
+
+        public void SetOrderType(IOrderType orderType, IOrderStub order) => Change(order, o =>
+        {
             o.OrderType = orderType;
-            print($"[host] order #{o.Number}: order type set to '{orderType.Name}'");
+            return $"order type set to '{orderType.Name}'";
         });
 
         public void ChangeDeliveryConfirmTime(DateTime confirmTime, IDeliveryOrder delivery) => changes.Add(() =>

@@ -16,6 +16,7 @@ namespace FrontHost
         public string CurrentUser { get; set; }
         public List<OrderType> OrderTypes { get; set; } = new List<OrderType>();
         public List<PaymentType> PaymentTypes { get; set; } = new List<PaymentType>();
+        public List<DiscountType> DiscountTypes { get; set; } = new List<DiscountType>();
         public List<Product> Products { get; set; } = new List<Product>();
         public List<Order> Orders { get; set; } = new List<Order>();
         public List<Client> Clients { get; set; } = new List<Client>();
@@ -32,6 +33,10 @@ namespace FrontHost
             foreach (var order in scenario.Orders)
             {
                 order.Link(scenario);
+            }
+            foreach (var modifier in scenario.Products.Where(p => p.Template != null).SelectMany(p => p.Template.Modifiers))
+            {
+                modifier.Product = scenario.ProductByNumber(modifier.Number);
             }
             return scenario;
         }
