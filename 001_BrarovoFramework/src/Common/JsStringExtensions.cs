@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using RestSharp.Serializers;
+using RestSharp.Serialization.Json;
 
 namespace Brarovo.Framework.Common
 {

@@ -9,6 +9,7 @@ namespace Brarovo.Framework.Common
 	using System.Runtime.Remoting.Channels.Ipc;
 	using System.Security.Principal;
 	using System.Threading;
+	using Windows;
 
 	/// <summary>
 	/// Вспомогательный класс для удалённого (remoting) взаимодействия и общения.

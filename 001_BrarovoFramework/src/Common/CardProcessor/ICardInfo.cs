@@ -1,0 +1,9 @@
+namespace Brarovo.Framework.Common.CardProcessor
+{
+	/// <summary>
+	/// Данные карты.
+	/// </summary>
+	public interface ICardInfo
+	{
+	}
+}
