@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using System.Linq.Expressions;
 using System.Windows;
 using System.Windows.Data;
@@ -72,7 +72,7 @@ namespace Brarovo.Framework.WpfCommon.Converters
 
             // The lambda's single parameter is typed with the value's runtime type, and the result
             // is boxed to object.
-            var expr = DynamicExpression.ParseLambda(GetType(value), typeof (object), exprString);
+            var expr = DynamicExpressionParser.ParseLambda(GetType(value), typeof (object), exprString);
             converter = expr.Compile();
 
             // Entries are never removed, so the cache holds one delegate per distinct expression
@@ -101,7 +101,7 @@ namespace Brarovo.Framework.WpfCommon.Converters
             }
 
             var parameters = values.Select((v, i) => System.Linq.Expressions.Expression.Parameter(GetType(v), GetName(i))).ToArray();
-            var expr = DynamicExpression.ParseLambda(parameters, typeof (object), exprString);
+            var expr = DynamicExpressionParser.ParseLambda(parameters, typeof (object), exprString);
             converter = expr.Compile();
 
             Converters[key] = converter;
