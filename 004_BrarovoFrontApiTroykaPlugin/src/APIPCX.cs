@@ -42,10 +42,8 @@ namespace Brarovo.Front.Api.TroykaPlugin
 
         private static winpcxLib.WinPCXCtrl InitPCX()
         {
-            // The COM class is created by CLSID rather than by a referenced type, so the matching
-            // component must be registered on the machine; the cast throws InvalidCastException if
-            // the created object does not implement WinPCXCtrl.
-            var res = (winpcxLib.WinPCXCtrl)Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("1DAE2161-9E2E-4C2E-AA58-E66A552DE8F5")));
+            // The client is created through its coclass, as the interop assembly declares it.
+            var res = new winpcxLib.WinPCXCtrl();
             if(res == null)
             {
                 throw new ArgumentNullException("PCX не проинициализирована");

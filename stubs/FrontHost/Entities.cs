@@ -57,6 +57,8 @@ namespace FrontHost
 
     public class PaymentType : IPaymentType
     {
+        /// <summary>The key of the payment system that processes this type.</summary>
+        public string PaymentSystem { get; set; }
         public Guid Id { get; set; }
         public string Name { get; set; }
         public PaymentTypeKind Kind { get; set; }
@@ -74,6 +76,7 @@ namespace FrontHost
         public Template Template { get; set; }
         ICompoundItemTemplate IProduct.Template => Template;
         ICookingPlaceType IProduct.CookingPlaceType => CookingPlaceType;
+        [JsonIgnore]
         public IOuterEconomicActivityNomenclatureCode OuterEconomicActivityNomenclatureCode => this;
         bool IOuterEconomicActivityNomenclatureCode.IsMarked => Marked;
     }
@@ -332,5 +335,28 @@ namespace FrontHost
         public IPaymentType Type { get; set; }
         public decimal Sum { get; set; }
         public bool IsProcessedExternally { get; set; }
+        /// <summary>What the payment system keeps for this payment.</summary>
+        [JsonIgnore]
+        public PaymentDataContext Context { get; set; }
+        public Guid TransactionId { get; } = Guid.NewGuid();
+    }
+
+    /// <summary>
+    /// The data that the host keeps for a payment between the calls of its payment system.
+    /// </summary>
+    public class PaymentDataContext
+    {
+        private readonly Action<string> print;
+        private object rollbackData;
+
+        public PaymentDataContext(Action<string> print)
+        {
+            this.print = print;
+        }
+
+        public void SetInfoForReports(string data, string paymentSystemName) => print($"[host] payment info for reports: '{data}' ({paymentSystemName})");
+        public void SetRollbackData<T>(T data) => rollbackData = data;
+        public T GetRollbackData<T>() => (T)rollbackData;
+        public string GetRollbackData() => (string)rollbackData;
     }
 }

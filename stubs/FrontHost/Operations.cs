@@ -60,6 +60,8 @@ namespace FrontHost
 
         public IOrder GetOrderById(Guid id) => scenario.Orders.Single(o => o.Id == id);
 
+        public IOrder TryGetOrderById(Guid id) => scenario.Orders.SingleOrDefault(o => o.Id == id);
+
         public IReadOnlyList<IOrder> GetOrders() => scenario.Orders.Where(o => o.Status != OrderStatus.Deleted).ToList();
 
         public IRestaurant GetHostRestaurant() => scenario.Restaurant;
@@ -98,6 +100,23 @@ namespace FrontHost
             var o = (Order)order;
             o.Status = OrderStatus.Closed;
             print($"[host] order #{o.Number} paid: {o.ResultSum} by {string.Join(", ", o.Payments.Select(p => p.Type.Name + " " + p.Sum))}");
+        }
+
+        public List<IExternalPaymentProcessor> PaymentSystems { get; } = new List<IExternalPaymentProcessor>();
+
+        public IDisposable RegisterPaymentSystem(IExternalPaymentProcessor processor, bool canProcessPaymentReturnWithoutOrder)
+        {
+            if (options.RefuseRegistration == "LicenseRestriction")
+            {
+                throw new LicenseRestrictionException("The licence does not allow this payment system.");
+            }
+            if (options.RefuseRegistration == "PaymentSystemRegistration")
+            {
+                throw new PaymentSystemRegistrationException("A payment system with this key is registered already.");
+            }
+            PaymentSystems.Add(processor);
+            print($"[host] payment system '{processor.PaymentSystemKey}' registered");
+            return Disposable.Create(() => PaymentSystems.Remove(processor));
         }
 
         public IDisposable RegisterChequeTaskProcessor(IChequeTaskProcessor processor)
@@ -239,6 +258,25 @@ namespace FrontHost
         {
             o.Discounts.Add(new DiscountItem { DiscountType = discountType, Sum = sum });
             return $"discount '{discountType.Name}' {sum}";
+        });
+
+        public void ChangePaymentItemSum(decimal sum, decimal minSum, decimal maxSum, IPaymentItem paymentItem, IOrderStub order) =>
+            Change(order, o =>
+            {
+                ((PaymentItem)paymentItem).Sum = sum;
+                return $"payment '{paymentItem.Type.Name}' sum set to {sum} (from {minSum} to {maxSum})";
+            });
+
+        public void AddDiscount(IDiscountType discountType, IOrderStub order) => Change(order, o =>
+        {
+            o.Discounts.Add(new DiscountItem { DiscountType = discountType });
+            return $"discount '{discountType.Name}'";
+        });
+
+        public void DeletePaymentItem(IPaymentItem paymentItem, IOrderStub order) => Change(order, o =>
+        {
+            o.Payments.Remove(paymentItem);
+            return $"payment '{paymentItem.Type.Name}' deleted";
         });
 
         public IOrder Get(INewOrderStub order) => (Order)order;

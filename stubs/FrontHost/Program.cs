@@ -25,6 +25,9 @@ namespace FrontHost
     [Serializable]
     public class HostOptions
     {
+        /// <summary>The host refuses to register a payment system: LicenseRestriction or PaymentSystemRegistration.</summary>
+        public string RefuseRegistration { get; set; }
+
         /// <summary>So many SubmitChanges calls in a row find the entity busy.</summary>
         public int BusySubmits { get; set; }
     }

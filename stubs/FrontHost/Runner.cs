@@ -21,7 +21,9 @@ using Brarovo.Front.Api.Data.Device;
 using Brarovo.Front.Api.Data.Device.Tasks;
 using Brarovo.Front.Api.Data.Kitchen;
 using Brarovo.Front.Api.Data.Orders;
+using Brarovo.Front.Api.Data.Payments;
 using Brarovo.Front.Api.Data.Screens;
+using Brarovo.Front.Api.Exceptions;
 using Brarovo.Front.Api.UI;
 using Newtonsoft.Json.Linq;
 
@@ -31,6 +33,8 @@ namespace FrontHost
     {
         private readonly StringBuilder transcript = new StringBuilder();
         private bool echo;
+        private Integration integration;
+        private IReceiptPrinter printer;
         private volatile string shutdownReason;
 
         public string Run(string pluginPath, string scenarioJson, HostOptions options, bool echoToConsole)
@@ -41,8 +45,9 @@ namespace FrontHost
             operations.Self = StandIn.For<IOperationService>(operations);
             operations.ViewManager = StandIn.For<IViewManager>(new ViewManager(scenario.Answers, Print));
             var notifications = new Notifications();
-            PluginContext.Initialize(operations.Self, notifications,
-                StandIn.For<IIntegrationService>(new object()), new Log(Print), reason =>
+            integration = new Integration(Print);
+            printer = StandIn.For<IReceiptPrinter>(new ReceiptPrinter(Print));
+            PluginContext.Initialize(operations.Self, notifications, StandIn.For<IIntegrationService>(integration), new Log(Print), reason =>
                 {
                     shutdownReason = reason ?? "";
                     Print("[host] plugin asked to shut down: " + reason);
@@ -134,6 +139,29 @@ namespace FrontHost
                         Print("[host] printed after the cheque: " + handler(step.Id)?.AfterCheque);
                     }
                     break;
+                case "button":
+                    Print($"[host] button '{step.Name}' pressed");
+                    integration.Buttons[step.Name](operations.ViewManager, printer);
+                    break;
+                case "deleteOrder":
+                    var deleted = scenario.Orders.Single(o => o.Id == step.Id);
+                    deleted.Status = OrderStatus.Deleted;
+                    Print($"[host] order #{deleted.Number} deleted");
+                    notifications.OrderChangedSubject.OnNext(new EntityChangedEventArgs<IOrder>(deleted, EntityEventType.Updated));
+                    break;
+                case "addPayment":
+                case "pay":
+                case "returnPayment":
+                case "emergencyCancelPayment":
+                    try
+                    {
+                        Payment(step, scenario.Orders.Single(o => o.Id == step.Id), scenario, operations);
+                    }
+                    catch (Exception e)
+                    {
+                        Print("[host] payment failed: " + e.Message);
+                    }
+                    break;
                 case "screenChanged":
                     Screen screen = step.Screen == "OrderEdit" ? new OrderEditScreen() : new Screen();
                     operations.CurrentOrder = step.Screen == "OrderEdit" ? scenario.Orders.Single(o => o.Id == step.Id) : null;
@@ -161,6 +189,45 @@ namespace FrontHost
             }
         }
 
+        /// <summary>
+        /// Runs a payment step through the payment system of the payment type: adding a payment (its
+        /// data is collected first), paying the order's payments, or returning them.
+        /// </summary>
+        private void Payment(Step step, Order order, Scenario scenario, Operations operations)
+        {
+            var user = operations.CurrentUser;
+            if (step.Do == "addPayment")
+            {
+                var type = scenario.PaymentTypes.Single(t => t.Id == step.Type);
+                var system = operations.PaymentSystems.Single(p => p.PaymentSystemKey == type.PaymentSystem);
+                var context = new PaymentDataContext(Print);
+                Print($"[host] order #{order.Number}: adding payment '{type.Name}' {step.Sum}");
+                system.CollectData(order.Id, type.Id, user, printer, operations.ViewManager, StandIn.For<IPaymentDataContext>(context));
+                var item = new PaymentItem { Type = type, Sum = step.Sum, IsProcessedExternally = true, Context = context };
+                order.Payments.Add(item);
+                system.OnPaymentAdded(order, item, user, operations.Self, printer, operations.ViewManager, StandIn.For<IPaymentDataContext>(context));
+                return;
+            }
+            foreach (var item in order.Payments.OfType<PaymentItem>().Where(p => p.Context != null).ToList())
+            {
+                var system = operations.PaymentSystems.Single(p => p.PaymentSystemKey == ((PaymentType)item.Type).PaymentSystem);
+                var context = StandIn.For<IPaymentDataContext>(item.Context);
+                Print($"[host] order #{order.Number}: {step.Do} '{item.Type.Name}' {item.Sum}");
+                if (step.Do == "pay")
+                {
+                    system.Pay(item.Sum, order, item.Type.Id, item.TransactionId, null, user, operations.Self, printer, operations.ViewManager, context);
+                }
+                else if (step.Do == "returnPayment")
+                {
+                    system.ReturnPayment(item.Sum, order.Id, item.Type.Id, item.TransactionId, null, user, printer, operations.ViewManager, context);
+                }
+                else
+                {
+                    system.EmergencyCancelPayment(item.Sum, order.Id, item.Type.Id, item.TransactionId, null, user, printer, operations.ViewManager, context);
+                }
+            }
+        }
+
         private void Print(string line)
         {
             lock (transcript)
@@ -171,6 +238,41 @@ namespace FrontHost
                     Console.WriteLine(line);
                 }
             }
+        }
+
+        private class Integration
+        {
+            private readonly Action<string> print;
+            private readonly string dataFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "FrontHost-" + Guid.NewGuid().ToString("N"));
+
+            public Integration(Action<string> print)
+            {
+                this.print = print;
+            }
+
+            public Dictionary<string, Action<IViewManager, IReceiptPrinter>> Buttons { get; } = new Dictionary<string, Action<IViewManager, IReceiptPrinter>>();
+
+            public IDisposable AddButton(string caption, Action<IViewManager, IReceiptPrinter> callback)
+            {
+                Buttons.Add(caption, callback);
+                print($"[host] button '{caption}' added");
+                return Disposable.Create(() => Buttons.Remove(caption));
+            }
+
+            /// <summary>A new folder for each run.</summary>
+            public string GetDataStorageDirectoryPath() => System.IO.Directory.CreateDirectory(dataFolder).FullName;
+        }
+
+        private class ReceiptPrinter
+        {
+            private readonly Action<string> print;
+
+            public ReceiptPrinter(Action<string> print)
+            {
+                this.print = print;
+            }
+
+            public void Print(ReceiptSlip slip) => print("[host] slip printed: " + slip.Doc);
         }
 
         private class Log : ILog

@@ -58,7 +58,10 @@ namespace FrontHost
         public int Ms { get; set; }
         /// <summary>screenChanged: OrderEdit, or any other screen.</summary>
         public string Screen { get; set; }
-        /// <summary>userChanged: the user now at the terminal.</summary>
+        /// <summary>userChanged: the user now at the terminal; button: the button's caption.</summary>
         public string Name { get; set; }
+        /// <summary>addPayment: the payment type's id and the sum.</summary>
+        public Guid Type { get; set; }
+        public decimal Sum { get; set; }
     }
 }

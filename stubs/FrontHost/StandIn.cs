@@ -33,12 +33,11 @@ namespace FrontHost
                 return new ReturnMessage(method.Invoke(Target, call.Args), null, 0, call.LogicalCallContext, call);
             }
             var types = method.GetParameters().Select(p => p.ParameterType).ToArray();
-            var implementation = Target.GetType().GetMethod(method.Name, types);
-            if (implementation == null && method.IsGenericMethod)
-            {
-                implementation = Target.GetType().GetMethods().FirstOrDefault(m => m.Name == method.Name && m.IsGenericMethod)
-                    ?.MakeGenericMethod(method.GetGenericArguments());
-            }
+            var implementation = method.IsGenericMethod
+                ? Target.GetType().GetMethods().FirstOrDefault(m => m.Name == method.Name && m.IsGenericMethod)
+                    ?.MakeGenericMethod(method.GetGenericArguments())
+                : Target.GetType().GetMethods().FirstOrDefault(m => m.Name == method.Name && !m.IsGenericMethod
+                    && m.GetParameters().Select(p => p.ParameterType).SequenceEqual(types));
             if (implementation == null)
             {
                 return new ReturnMessage(new NotSupportedException("The host stand-in has no " + method.Name), call);

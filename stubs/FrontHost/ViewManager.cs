@@ -1,5 +1,7 @@
 // Stand-in host: the dialogs that the plugins open, answered from the scenario's answers.
 using System.Collections.Generic;
+using System.Runtime.Serialization;
+using Brarovo.Front.Api.Data.View;
 using Brarovo.Front.Api.UI;
 using Newtonsoft.Json.Linq;
 
@@ -25,6 +27,37 @@ namespace FrontHost
             return index;
         }
 
+        /// <summary>The answer names what was read: barcode, numericString or track2.</summary>
+        public IInputResult ShowExtendedInputDialog(string title, string message, ExtendedInputSettings settings)
+        {
+            var answer = Next() as JObject;
+            print($"[host] input '{title}': {answer?.ToString(Newtonsoft.Json.Formatting.None) ?? "cancelled"}");
+            if (answer?["barcode"] != null)
+            {
+                return new BarcodeResult { Barcode = (string)answer["barcode"] };
+            }
+            if (answer?["track2"] != null)
+            {
+                return new CardResult { Track2 = (string)answer["track2"] };
+            }
+            return answer == null ? null : new NumericStringResult { NumericString = (string)answer["numericString"] };
+        }
+
+        /// <summary>The answer is the number; null cancels.</summary>
+        public IInputResult ShowInputDialog(string title, InputTypes inputTypes)
+        {
+            var answer = Next();
+            print($"[host] input '{title}': {answer?.ToString() ?? "cancelled"}");
+            return answer == null || answer.Type == JTokenType.Null ? null : new NumberResult { Number = (int)answer };
+        }
+
+        public bool ShowYesNoPopup(string title, string message)
+        {
+            bool yes = (bool?)Next() ?? false;
+            print($"[host] question '{title}': {(yes ? "yes" : "no")}");
+            return yes;
+        }
+
         private JToken Next()
         {
             lock (answers)
@@ -32,5 +65,36 @@ namespace FrontHost
                 return answers.Count > 0 ? answers.Dequeue() : null;
             }
         }
+    
+    }
+
+    public abstract class InputResult : ISerializable
+    {
+        public void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+        }
+    }
+
+    public class BarcodeResult : InputResult, IBarcodeInputResult
+    {
+        public string Barcode { get; set; }
+    }
+
+    public class NumericStringResult : InputResult, INumericStringInputResult
+    {
+        public string NumericString { get; set; }
+    }
+
+    public class CardResult : InputResult, ICardInputResult
+    {
+        public string FullCardTrack => Track2;
+        public string Track1 => null;
+        public string Track2 { get; set; }
+        public string Track3 => null;
+    }
+
+    public class NumberResult : InputResult, INumberInputResult
+    {
+        public int Number { get; set; }
     }
 }

@@ -11,7 +11,6 @@ namespace winpcxLib
     /// </summary>
     [Guid("7DED21D9-EB21-48E4-8498-97E8B08E8711")]
     [ComImport]
-    [TypeIdentifier]
     public interface IExtension
     {
         /// <summary>
