@@ -148,10 +148,8 @@ namespace Brarovo.Framework.UI.Common
             get { return _buttonCaptionHandler; }
             set
             {
-                // The caption is rebuilt before the new handler is stored, so this refresh still
-                // uses the previous handler.
-                UpdateCaption();
                 _buttonCaptionHandler = value;
+                UpdateCaption();
             }
         }
 

@@ -1,0 +1,9 @@
+namespace Brarovo.Framework.UI.Common
+{
+	/// <summary>
+	/// Буфер обмена таблицы.
+	/// </summary>
+	public class BrarovoGridClipboard
+	{
+	}
+}

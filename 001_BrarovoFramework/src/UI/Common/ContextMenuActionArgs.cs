@@ -1,0 +1,11 @@
+using System;
+
+namespace Brarovo.Framework.UI.Common
+{
+	/// <summary>
+	/// Действие контекстного меню.
+	/// </summary>
+	public class ContextMenuActionArgs : EventArgs
+	{
+	}
+}

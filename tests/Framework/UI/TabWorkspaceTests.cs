@@ -1,0 +1,116 @@
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Brarovo.Framework.UI.Common;
+using DevExpress.XtraTab;
+using Xunit;
+
+namespace Brarovo.Tests.Framework.UI
+{
+    [Collection("WinForms")]
+    public class TabWorkspaceTests
+    {
+        private sealed class Page : BaseTabPage
+        {
+            public bool MayClose = true;
+
+            public Page(string name) : base(name)
+            {
+            }
+
+            public override UserControl CreateControl() => new UserControl();
+            public override string GetTabPageId() => TabBaseName;
+            public override bool Closed(UserControl control) => MayClose;
+        }
+
+        private sealed class Manager : BaseTabManager
+        {
+            public bool Allowed = true;
+
+            public Manager(XtraTabControl tabControl) : base(tabControl)
+            {
+            }
+
+            protected override bool CheckPermissionForPage(string pageId) => Allowed;
+        }
+
+        private readonly XtraTabControl tabs = new XtraTabControl { Dock = DockStyle.Fill };
+        private readonly Manager manager;
+
+        public TabWorkspaceTests()
+        {
+            MainFormInstance.MainForm = new Form { ClientSize = new Size(600, 300) };
+            MainFormInstance.MainForm.Controls.Add(tabs);
+            MainFormInstance.MainForm.Show();
+            manager = new Manager(tabs);
+        }
+
+        private string[] Captions() => tabs.TabPages.Cast<TabPage>().Select(p => p.Text).ToArray();
+
+        [Fact]
+        public void PageOpensInFrontAndAnOpenIdIsSelectedAgain()
+        {
+            var orders = new Page("Orders");
+            manager.AddOrSelectPage(orders);
+            manager.AddOrSelectPage(new Page("Menu"));
+            manager.AddOrSelectPage(orders);
+
+            Assert.Equal(new[] { "Menu", "Orders" }, Captions());
+            Assert.Equal("Orders", manager.GetCurrentTabId());
+            manager.ChangeId("Orders", "Orders-2");
+            manager.SetTabCaption("Orders-2", "Заказы");
+            Assert.Equal("Заказы", manager.GetTabCaption("Orders-2"));
+            Assert.Equal(new[] { "Orders-2", "Menu" }, manager.AllTabIds.OrderByDescending(i => i).ToArray());
+        }
+
+        [Fact]
+        public void RefusedPermissionShowsTheErrorInstead()
+        {
+            manager.Allowed = false;
+
+            var message = Ui.CloseMessageBox(() => manager.AddOrSelectPage(new Page("Secret")));
+
+            Assert.Equal("Ошибка: OK", message);
+            Assert.Empty(Captions());
+        }
+
+        [Fact]
+        public void TabsCloseByMiddleClickCtrlF4AndCloseButtonWhenTheirHandlerAgrees()
+        {
+            var kept = new Page("Kept") { MayClose = false };
+            manager.AddOrSelectPage(kept);
+            manager.AddOrSelectPage(new Page("A"));
+            manager.AddOrSelectPage(new Page("B"));
+            manager.AddOrSelectPage(new Page("C"));
+
+            Ui.Click(tabs, MouseButtons.Middle, Center(tabs.GetTabRect(Captions().ToList().IndexOf("A"))));
+            manager.SelectTabById("B");
+            Ui.Press(manager.GetControlById("B"), Keys.Control | Keys.F4);
+            var close = tabs.GetTabRect(Captions().ToList().IndexOf("C"));
+            Ui.Click(tabs, MouseButtons.Left, new Point(close.Right - 10, close.Top + close.Height / 2));
+            manager.DeleteTab("Kept");
+
+            Assert.Equal(new[] { "Kept" }, Captions());
+        }
+
+        [Fact]
+        public void HeaderMenuClosesAllButTheCurrentTab()
+        {
+            manager.AddOrSelectPage(new Page("A"));
+            manager.AddOrSelectPage(new Page("B"));
+            manager.AddOrSelectPage(new Page("C"));
+            manager.SelectTabById("B");
+
+            Ui.Click(tabs, MouseButtons.Right, Center(tabs.GetTabRect(0)));
+            var menu = BaseTabManager.AttachedMenus.Last();
+            var texts = menu.Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray();
+            Assert.Equal(new[] { "Закрыть все", "Закрыть все, кроме текущей" }, texts.Take(2));
+            Assert.Equal(new[] { "A", "B", "C" }, texts.Skip(3).OrderBy(t => t));
+            menu.Items[1].PerformClick();
+
+            Assert.Equal(new[] { "B" }, Captions());
+        }
+
+        private static Point Center(Rectangle r) => new Point(r.X + r.Width / 2 - 10, r.Y + r.Height / 2);
+    }
+}
