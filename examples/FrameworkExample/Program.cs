@@ -1,6 +1,8 @@
 // The framework's WinForms controls in one window: a tab workspace whose pages open from a main-menu
-// model, with the multi-select drop-down, the check-box tree, the flat button and the progress dialog.
+// model, with the multi-select drop-down, the check-box tree, the flat button, the progress dialog and a grid
+// with its Excel export button.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
 using System.Threading.Tasks;
@@ -8,6 +10,9 @@ using System.Windows.Forms;
 using Brarovo.Framework.UI.Common;
 using Brarovo.Framework.UI.Common.Tree;
 using DevExpress.XtraEditors;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraTab;
 using DevExpress.XtraTreeList.Nodes;
 using MenuItem = Brarovo.Framework.UI.Common.MenuItem;
@@ -25,7 +30,7 @@ namespace FrameworkExample
             var menu = new TreeView { Dock = DockStyle.Left, Width = 200 };
             form.Controls.Add(tabs);
             form.Controls.Add(menu);
-            var manager = new BaseTabManager(tabs);
+            var manager = new TabManager(tabs);
 
             var group = new MenuGroup("Пример", new BaseMenuItem[]
             {
@@ -33,7 +38,8 @@ namespace FrameworkExample
                 new MenuItem(new ControlPage("Выпадающий список", Selector)),
                 new MenuItem(new ControlPage("Дерево с флажками", Tree)),
                 new MenuSeparator(),
-                new MenuItem(new ControlPage("Кнопки", Buttons))
+                new MenuItem(new ControlPage("Кнопки", Buttons)),
+                new MenuItem(new ControlPage("Таблица и выгрузка в Excel", Grid))
             }, "example");
             var root = menu.Nodes.Add(group.Name);
             foreach (var item in group.Items)
@@ -50,6 +56,7 @@ namespace FrameworkExample
                 }
             };
             manager.AddOrSelectPage((BaseTabPage)((MenuItem)group.Items[1]).Tag);
+            manager.AddOrSelectPage((BaseTabPage)((MenuItem)group.Items[5]).Tag);
             Application.Run(form);
         }
 
@@ -105,6 +112,30 @@ namespace FrameworkExample
             };
             control.Controls.Add(flat);
             control.Controls.Add(progress);
+            return control;
+        }
+
+        public class Dish
+        {
+            public string Name { get; set; }
+            public decimal Price { get; set; }
+        }
+
+        private static UserControl Grid()
+        {
+            var control = new UserControl();
+            var grid = new GridControl { Dock = DockStyle.Fill };
+            var view = new GridView { GridControl = grid };
+            view.Columns.Add(new GridColumn { Name = "colName", FieldName = "Name", Caption = "Блюдо", Width = 200 });
+            view.Columns.Add(new GridColumn { Name = "colPrice", FieldName = "Price", Caption = "Цена" });
+            grid.MainView = view;
+            grid.DataSource = new List<Dish>
+            {
+                new Dish { Name = "Борщ", Price = 320 }, new Dish { Name = "Пельмени", Price = 410 }, new Dish { Name = "Морс", Price = 150 }
+            };
+            var export = new ExcelExportControl(grid, "Меню") { Dock = DockStyle.Top, Height = 28 };
+            control.Controls.Add(grid);
+            control.Controls.Add(export);
             return control;
         }
 

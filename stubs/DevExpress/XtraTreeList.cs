@@ -2,9 +2,11 @@
 // node's state image is asked for through GetStateImage, and a click left of a node's image is a click on
 // its state image.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using DevExpress.XtraPrinting;
 using DevExpress.XtraTreeList.Nodes;
 
 namespace DevExpress.XtraTreeList
@@ -42,7 +44,7 @@ namespace DevExpress.XtraTreeList
         public TreeListNode Node { get; }
     }
 
-    public class TreeList : TreeView, ISupportInitialize
+    public class TreeList : TreeView, ISupportInitialize, IPrintable
     {
         private int updates;
 
@@ -102,6 +104,23 @@ namespace DevExpress.XtraTreeList
                 }
                 UpdateStateImages(node.Nodes);
             }
+        }
+
+        /// <summary>The nodes' texts, a row each, indented by level.</summary>
+        IEnumerable<object[]> IPrintable.Rows(out string[] header)
+        {
+            header = new[] { Text };
+            var rows = new List<object[]>();
+            void Add(TreeNodeCollection nodes)
+            {
+                foreach (TreeNode node in nodes)
+                {
+                    rows.Add(new object[] { new string(' ', 2 * node.Level) + node.Text });
+                    Add(node.Nodes);
+                }
+            }
+            Add(Nodes);
+            return rows;
         }
 
         void ISupportInitialize.BeginInit()

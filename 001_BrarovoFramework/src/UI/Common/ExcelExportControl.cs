@@ -84,6 +84,7 @@ namespace Brarovo.Framework.UI.Common
         /// <param name="dataSource">Источник данных (таблица или вкладка _ГРУППА_)</param>
         /// <param name="header">Заголовок для печатаемого документа</param>
         public ExcelExportControl( IPrintable dataSource, string header )
+            : this()
         {
             DataSource = dataSource;
             Header = header;

@@ -19,5 +19,15 @@ namespace Brarovo.Framework.UI.Common
 		{
 			MessageBox.Show(owner, text, caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
 		}
+
+		public static void ShowErrorMessage(Control owner, string text)
+		{
+			ShowErrorMessage(owner, text, Properties.Resources.ErrorMessageCaption);
+		}
+
+		public static void ShowWarningMessage(Control owner, string text)
+		{
+			MessageBox.Show(owner, text, Properties.Resources.WarningMessageCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+		}
 	}
 }

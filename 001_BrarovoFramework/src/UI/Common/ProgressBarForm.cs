@@ -59,7 +59,15 @@ namespace Brarovo.Framework.UI.Common
 
         public void CloseProgress()
         {
-            RunInUiThread(Close);
+            // Work that ends before the dialog is shown closes it once it shows; closing a form that
+            // is not shown yet would dispose it under ShowDialog.
+            RunInUiThread(() =>
+            {
+                if (Visible)
+                    Close();
+                else
+                    Shown += (sender, args) => Close();
+            });
         }
 
         private void buttonCancel_Click(object sender, EventArgs e)

@@ -244,8 +244,10 @@ namespace Brarovo.Framework.UI.Common.ExcelExport
 			finally
 			{
 				Application.ThreadException -= threadExceptionHandler;
-				// Ends this thread's message loop state before the thread goes away.
-				Application.ExitThread();
+				// Ends this thread's message loop if it still runs. Once Application.Run has returned
+				// there is none, and Mono would post the quit to the UI thread, ending its next dialog.
+				if (Application.MessageLoop)
+					Application.ExitThread();
 			}
 		}
 

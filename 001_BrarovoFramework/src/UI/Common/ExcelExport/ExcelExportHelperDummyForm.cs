@@ -10,12 +10,9 @@ using DevExpress.Utils;
 using DevExpress.XtraGrid.Export;
 using System.Resources;
 using System.Threading;
-using DevExpress.Utils.Frames;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid.Views.Layout;
 using Brarovo.Framework.Common;
-using Brarovo.Framework.Utilities;
 
 namespace Brarovo.Framework.UI.Common.ExcelExport
 {
@@ -121,9 +118,9 @@ namespace Brarovo.Framework.UI.Common.ExcelExport
 				var dir = Path.GetDirectoryName(baseFileName);
 				var nameWithoutEx = Path.GetFileNameWithoutExtension(baseFileName);
 				var extension = Path.GetExtension(baseFileName);
-				// Page names take the form dir\name_page.ext, for example C:\r\rep.xls with page 2
-				// gives C:\r\rep_2.xls.
-				fileName = dir + '\x005c' + nameWithoutEx + '_' + page + extension;
+				// Page names take the form name_page.ext in the same folder, for example rep.xls with
+				// page 2 gives rep_2.xls.
+				fileName = Path.Combine(dir, nameWithoutEx + '_' + page + extension);
 			}
 			else
 				fileName = baseFileName;
