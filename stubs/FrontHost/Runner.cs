@@ -115,22 +115,20 @@ namespace FrontHost
                 case "orderChanged":
                 case "deliveryChanged":
                     var order = scenario.Orders.Single(o => o.Id == step.Id);
-                    var eventType = (EntityEventType)Enum.Parse(typeof(EntityEventType), step.Event);
                     Print($"[host] {(step.Do == "orderChanged" ? "order" : "delivery")} #{order.Number} {step.Event}");
                     if (step.Do == "orderChanged")
                     {
-                        notifications.OrderChangedSubject.OnNext(new EntityChangedEventArgs<IOrder>(order, eventType));
+                        notifications.OrderChangedSubject.OnNext(new EntityChangedEventArgs<IOrder>(order, step.Event));
                     }
                     else
                     {
-                        notifications.DeliveryOrderChangedSubject.OnNext(new EntityChangedEventArgs<IDeliveryOrder>(order, eventType));
+                        notifications.DeliveryOrderChangedSubject.OnNext(new EntityChangedEventArgs<IDeliveryOrder>(order, step.Event));
                     }
                     break;
                 case "kitchenOrderChanged":
                     var kitchenOrder = scenario.KitchenOrders.Single(k => k.Id == step.Id);
                     Print($"[host] kitchen order #{kitchenOrder.Number} {step.Event}");
-                    notifications.KitchenOrderChangedSubject.OnNext(new EntityChangedEventArgs<IKitchenOrder>(
-                        kitchenOrder, (EntityEventType)Enum.Parse(typeof(EntityEventType), step.Event)));
+                    notifications.KitchenOrderChangedSubject.OnNext(new EntityChangedEventArgs<IKitchenOrder>(kitchenOrder, step.Event));
                     break;
                 case "cashCheque":
                     Print($"[host] cash cheque of order #{scenario.Orders.Single(o => o.Id == step.Id).Number} printed");

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Brarovo.Front.Api.Data.Common;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -51,7 +52,7 @@ namespace FrontHost
     {
         public string Do { get; set; }
         /// <summary>orderChanged, deliveryChanged, kitchenOrderChanged: Created, Updated or Removed.</summary>
-        public string Event { get; set; }
+        public EntityEventType Event { get; set; }
         /// <summary>The entity the step is about.</summary>
         public Guid Id { get; set; }
         /// <summary>wait: milliseconds.</summary>
