@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -25,10 +24,7 @@ namespace Brarovo.Tests.Plugins
         /// </summary>
         private static (List<string> answers, string output, string url) Serve(JObject settings, params JObject[] orders)
         {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            string url = $"http://127.0.0.1:{((IPEndPoint)socket.LocalEndpoint).Port}/";
-            socket.Stop();
+            string url = HostRun.FreeUrl() + "/";
             var scenario = HostRun.Example("ElbeVio");
             scenario["settings"] = settings;
             scenario["settings"]["LocalAPIAddress"] = url;

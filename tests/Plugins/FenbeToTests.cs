@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -12,15 +10,6 @@ namespace Brarovo.Tests.Plugins
         private const string BilledKitchenOrder = "e0e0e0e0-0000-4000-8000-000000000031";
         private const string UnbilledKitchenOrder = "e0e0e0e0-0000-4000-8000-000000000032";
 
-        private static string FreeUrl()
-        {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-            return $"http://127.0.0.1:{port}";
-        }
-
         private static JObject Scenario(string backUrl)
         {
             var scenario = HostRun.Example("FenbeTo");
@@ -31,8 +20,8 @@ namespace Brarovo.Tests.Plugins
         [Fact]
         public void StartsWithItsNoticeAndWithoutQrUrlShowsItsError()
         {
-            var started = HostRun.Plugin(Plugin, Scenario(FreeUrl()).StepsFor(0));
-            var scenario = Scenario(FreeUrl()).StepsFor(0);
+            var started = HostRun.Plugin(Plugin, Scenario(HostRun.FreeUrl()).StepsFor(0));
+            var scenario = Scenario(HostRun.FreeUrl()).StepsFor(0);
             scenario["settings"]["QrUrl"] = null;
             var withoutQrUrl = HostRun.Plugin(Plugin, scenario);
 
@@ -44,7 +33,7 @@ namespace Brarovo.Tests.Plugins
         [Fact]
         public void BilledOrderIsPostedWithItsKitchenStates()
         {
-            string url = FreeUrl();
+            string url = HostRun.FreeUrl();
             using (var backend = new PostbackServer.PostbackServer(url + "/"))
             {
                 HostRun.Plugin(Plugin, Scenario(url).StepsFor(1500, BilledKitchenOrder));
@@ -61,14 +50,14 @@ namespace Brarovo.Tests.Plugins
         [Fact]
         public void OrderWithoutBillTimeIsNotPostedAndAFailedPostIsOnlyLogged()
         {
-            string url = FreeUrl();
+            string url = HostRun.FreeUrl();
             using (var backend = new PostbackServer.PostbackServer(url + "/"))
             {
                 HostRun.Plugin(Plugin, Scenario(url).StepsFor(1000, UnbilledKitchenOrder));
 
                 Assert.Empty(backend.Bodies);
             }
-            var output = HostRun.Plugin(Plugin, Scenario(FreeUrl()).StepsFor(1500, BilledKitchenOrder));
+            var output = HostRun.Plugin(Plugin, Scenario(HostRun.FreeUrl()).StepsFor(1500, BilledKitchenOrder));
 
             Assert.Contains("[log] ERROR OnOrderChanged error", output);
             Assert.DoesNotContain("[message] error", output);
@@ -77,7 +66,7 @@ namespace Brarovo.Tests.Plugins
         [Fact]
         public void CashChequeGetsTheQrCodeOfTheOrderStatusPage()
         {
-            var output = HostRun.Plugin(Plugin, Scenario(FreeUrl()).StepsFor(0, "f0f0f0f0-0000-4000-8000-000000000031"));
+            var output = HostRun.Plugin(Plugin, Scenario(HostRun.FreeUrl()).StepsFor(0, "f0f0f0f0-0000-4000-8000-000000000031"));
 
             Assert.Contains("<qrcode>https://qr.service.example/status?orderId=f0f0f0f0-0000-4000-8000-000000000031</qrcode>", output);
         }

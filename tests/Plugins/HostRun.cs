@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using FrontHost;
 using Newtonsoft.Json.Linq;
 
@@ -11,6 +13,16 @@ namespace Brarovo.Tests.Plugins
     internal static class HostRun
     {
         private static string Dir => AppDomain.CurrentDomain.BaseDirectory;
+
+        /// <summary>An address on this machine that nothing listens at.</summary>
+        public static string FreeUrl()
+        {
+            var socket = new TcpListener(IPAddress.Loopback, 0);
+            socket.Start();
+            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
+            socket.Stop();
+            return $"http://127.0.0.1:{port}";
+        }
 
         public static JObject Example(string name) => JObject.Parse(File.ReadAllText(Path.Combine(Dir, "examples", name + ".json")));
 
