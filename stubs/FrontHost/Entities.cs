@@ -148,7 +148,6 @@ namespace FrontHost
     public class Modifier : IOrderModifierItem
     {
         public IProduct Product { get; set; }
-        public IProductGroup Group { get; set; }
         public decimal Amount { get; set; }
         public decimal Price { get; set; }
         public decimal ResultSum => Price * Amount;

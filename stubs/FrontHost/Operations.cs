@@ -243,7 +243,7 @@ namespace FrontHost
         public void AddOrderModifierItem(decimal amount, IProduct product, IProductGroup productGroup, IOrderStub order, IOrderItemStub parent, decimal price) =>
             Change(order, o =>
             {
-                ((IModifiable)parent).Modifiers.Add(new Modifier { Product = product, Group = productGroup, Amount = amount, Price = price });
+                ((IModifiable)parent).Modifiers.Add(new Modifier { Product = product, Amount = amount, Price = price });
                 return $"modifier '{product.Name}' x{amount} at {price} on the {(parent is Component ? "component" : "compound item")}";
             });
 

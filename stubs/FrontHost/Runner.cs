@@ -198,12 +198,13 @@ namespace FrontHost
             {
                 var type = scenario.PaymentTypes.Single(t => t.Id == step.Type);
                 var system = operations.PaymentSystems.Single(p => p.PaymentSystemKey == type.PaymentSystem);
-                var context = new PaymentDataContext(Print);
+                var data = new PaymentDataContext(Print);
+                var context = StandIn.For<IPaymentDataContext>(data);
                 Print($"[host] order #{order.Number}: adding payment '{type.Name}' {step.Sum}");
-                system.CollectData(order.Id, type.Id, user, printer, operations.ViewManager, StandIn.For<IPaymentDataContext>(context));
-                var item = new PaymentItem { Type = type, Sum = step.Sum, IsProcessedExternally = true, Context = context };
+                system.CollectData(order.Id, type.Id, user, printer, operations.ViewManager, context);
+                var item = new PaymentItem { Type = type, Sum = step.Sum, IsProcessedExternally = true, Context = data };
                 order.Payments.Add(item);
-                system.OnPaymentAdded(order, item, user, operations.Self, printer, operations.ViewManager, StandIn.For<IPaymentDataContext>(context));
+                system.OnPaymentAdded(order, item, user, operations.Self, printer, operations.ViewManager, context);
                 return;
             }
             foreach (var item in order.Payments.OfType<PaymentItem>().Where(p => p.Context != null).ToList())
