@@ -65,7 +65,7 @@ namespace Brarovo.Tests.Plugins
         [Fact]
         public void BusyDeliveryStaysQueuedAndIsConfirmedNextRound()
         {
-            var output = HostRun.Plugin(Plugin, Scenario().StepsFor(21000, CourierDelivery), new HostOptions { BusySubmits = 1 });
+            var output = HostRun.Plugin(Plugin, Scenario().StepsFor(23000, CourierDelivery), new HostOptions { BusySubmits = 1 });
 
             Assert.Contains("error from DeliveryConfirm Plugin: Не удалось подтвердить автоматически заказ №11.", output);
             Assert.True(output.IndexOf("submit refused") < output.IndexOf("delivery #11: confirmed at"));

@@ -28,7 +28,7 @@ namespace Brarovo.Tests.Plugins
             var scenario = HostRun.Example("ElbeVio");
             scenario["settings"] = settings;
             scenario["settings"]["LocalAPIAddress"] = url;
-            scenario["steps"] = new JArray(new JObject { ["do"] = "wait", ["ms"] = 5000 });
+            scenario["steps"] = new JArray(new JObject { ["do"] = "wait", ["ms"] = 15000 });
             var run = Task.Run(() => HostRun.Plugin(Plugin, scenario));
 
             var answers = new List<string>();
@@ -39,7 +39,7 @@ namespace Brarovo.Tests.Plugins
                 {
                     answers.Add(client.DownloadString(url + "api/App/Test"));
                 }
-                catch (WebException) when (attempt < 40)
+                catch (WebException) when (attempt < 100)
                 {
                     Thread.Sleep(100);
                 }

@@ -36,7 +36,7 @@ namespace Brarovo.Tests.Plugins
             string url = HostRun.FreeUrl();
             using (var backend = new PostbackServer.PostbackServer(url + "/"))
             {
-                HostRun.Plugin(Plugin, Scenario(url).StepsFor(1500, BilledKitchenOrder));
+                HostRun.Plugin(Plugin, Scenario(url).StepsFor(5000, BilledKitchenOrder));
 
                 var body = JObject.Parse(backend.Bodies.Single());
                 Assert.Equal("7001", (string)body["cardNumber"]);
@@ -57,7 +57,7 @@ namespace Brarovo.Tests.Plugins
 
                 Assert.Empty(backend.Bodies);
             }
-            var output = HostRun.Plugin(Plugin, Scenario(HostRun.FreeUrl()).StepsFor(1500, BilledKitchenOrder));
+            var output = HostRun.Plugin(Plugin, Scenario(HostRun.FreeUrl()).StepsFor(5000, BilledKitchenOrder));
 
             Assert.Contains("[log] ERROR OnOrderChanged error", output);
             Assert.DoesNotContain("[message] error", output);

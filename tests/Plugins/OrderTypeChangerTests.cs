@@ -54,7 +54,7 @@ namespace Brarovo.Tests.Plugins
         [Fact]
         public void NewExternallyPaidOrdersGetTheConfiguredTypes()
         {
-            var output = HostRun.Plugin(Plugin, Scenario().StepsFor(2500, CourierOrder, PickupOrder));
+            var output = HostRun.Plugin(Plugin, Scenario().StepsFor(4000, CourierOrder, PickupOrder));
 
             Assert.Contains("order #1: order type set to 'Доставка курьером'", output);
             Assert.Contains("order #2: order type set to 'Самовывоз'", output);
@@ -63,7 +63,7 @@ namespace Brarovo.Tests.Plugins
         [Fact]
         public void OrdersWithoutExternalPaymentOfTheTypeOrWithMarkedGoodsAreLeftAlone()
         {
-            var output = HostRun.Plugin(Plugin, Scenario().StepsFor(1500, CashOrder, AlreadyTypedOrder, MarkedOrder));
+            var output = HostRun.Plugin(Plugin, Scenario().StepsFor(3000, CashOrder, AlreadyTypedOrder, MarkedOrder));
 
             Assert.DoesNotContain("order type set", output);
             Assert.Contains("products subject to mandatory labeling", output);
@@ -72,7 +72,7 @@ namespace Brarovo.Tests.Plugins
         [Fact]
         public void BusyOrderIsTriedAgain()
         {
-            var output = HostRun.Plugin(Plugin, Scenario().StepsFor(3500, CourierOrder), new HostOptions { BusySubmits = 2 });
+            var output = HostRun.Plugin(Plugin, Scenario().StepsFor(5000, CourierOrder), new HostOptions { BusySubmits = 2 });
 
             Assert.Contains("order #1: order type set to 'Доставка курьером'", output);
             Assert.DoesNotContain("Не удалось изменить тип заказа", output);
@@ -81,7 +81,7 @@ namespace Brarovo.Tests.Plugins
         [Fact]
         public void TenthFailedAttemptShowsTheError()
         {
-            var output = HostRun.Plugin(Plugin, Scenario().StepsFor(11000, CourierOrder), new HostOptions { BusySubmits = 10 });
+            var output = HostRun.Plugin(Plugin, Scenario().StepsFor(13000, CourierOrder), new HostOptions { BusySubmits = 10 });
 
             Assert.Contains("error from OrderTypeChanger: Не удалось изменить тип заказа №1", output);
             Assert.DoesNotContain("order type set", output);

@@ -144,7 +144,7 @@ namespace Brarovo.Tests.Framework.UI
         }
 
         [Fact]
-        public void ProgressSetFromAnotherThreadClosesTheDialogAndCancelDropsLaterUpdates()
+        public void ProgressSetFromAnotherThreadClosesTheDialogAndCancelDropsLaterUpdates() => Ui.OnUiThread(() =>
         {
             var done = new ProgressBarForm();
             done.Shown += (s, e) => Task.Run(() =>
@@ -163,7 +163,7 @@ namespace Brarovo.Tests.Framework.UI
             Assert.Equal(DialogResult.Cancel, cancelled.ShowDialog());
             cancelled.SetProgress(90);
             Assert.Equal(10, Ui.Field<ProgressBarControl>(cancelled, "progress").Position);
-        }
+        });
     }
 
     [Collection("WinForms")]

@@ -67,7 +67,7 @@ namespace Brarovo.Tests.Framework.UI
         }
 
         [Fact]
-        public void NoDataOrTooManyColumnsShowTheirMessageInstead()
+        public void NoDataOrTooManyColumnsShowTheirMessageInstead() => Ui.OnUiThread(() =>
         {
             grid.DataSource = new List<Dish>();
             var control = new ExcelExportControl(grid, "Меню");
@@ -84,7 +84,7 @@ namespace Brarovo.Tests.Framework.UI
             Assert.Equal("Ошибка: OK", noData);
             Assert.Equal("Внимание: OK", tooMany);
             Assert.False(File.Exists(Path.Combine(folder, "wide.xls")));
-        }
+        });
 
         [Fact]
         public void ExportToExcelWritesEachSheetAndReturnsTheFiles()
@@ -100,9 +100,9 @@ namespace Brarovo.Tests.Framework.UI
         }
 
         [Fact]
-        public void CancelInTheProgressDialogStopsTheExport()
+        public void CancelInTheProgressDialogStopsTheExport() => Ui.OnUiThread(() =>
         {
-            var sheets = new[] { new ExcelSheetInfo(Dishes(5000), "Год", null), new ExcelSheetInfo(Dishes(1), "Итог", null) };
+            var sheets = new[] { new ExcelSheetInfo(Dishes(60000), "Год", null), new ExcelSheetInfo(Dishes(1), "Итог", null) };
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
@@ -120,6 +120,6 @@ namespace Brarovo.Tests.Framework.UI
 
             Assert.Null(files);
             Assert.True(Directory.GetFiles(folder).Length < 2);
-        }
+        });
     }
 }

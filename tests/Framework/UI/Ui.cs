@@ -18,6 +18,24 @@ namespace Brarovo.Tests.Framework.UI
         public static void Click(Control control, MouseButtons button, System.Drawing.Point at) =>
             Raise(control, "OnMouseDown", new MouseEventArgs(button, 1, at.X, at.Y, 0));
 
+        /// <summary>
+        /// Runs the test with the message loop's synchronization context, as on the program's UI thread:
+        /// forms that post to the context they were created in then post to their own loop.
+        /// </summary>
+        public static void OnUiThread(Action test)
+        {
+            var previous = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try
+            {
+                test();
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
         public static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
 
