@@ -71,7 +71,6 @@ namespace winpcxLib
                 decimal max = request.Cheque.Count == 0 ? balance : Math.Min(balance, request.Cheque.Sum(i => Minor(i.Amount)));
                 response.MaxChequePoints = ((int)(max * 100)).ToString(CultureInfo.InvariantCulture);
                 response.MinChequePoints = "0";
-                response.CardInfo.Add(new CardInfoItem { Name = "CS", Type = "S", Relation = "=", Value = "A" });
                 response.ChequeMessage = Slip(request.ClientID, "Доступно к списанию " + Points(max));
                 return Ok;
             }
