@@ -53,7 +53,16 @@ namespace DevExpress.XtraTab
         public XtraTabPage SelectedTabPage
         {
             get => (XtraTabPage)SelectedTab;
-            set => SelectedTab = value;
+            set
+            {
+                // Mono keeps the selected index when a page is inserted before the shown one, so the
+                // page at that index is taken as selected while the shown page stays: go back to it first.
+                if (value == SelectedTab && value != selected)
+                {
+                    SelectedIndex = TabPages.IndexOf(selected);
+                }
+                SelectedTab = value;
+            }
         }
 
         public int SelectedTabPageIndex

@@ -52,7 +52,12 @@ namespace Brarovo.Tests.Framework.UI
         {
             var orders = new Page("Orders");
             manager.AddOrSelectPage(orders);
+            XtraTabPage shown = null;
+            tabs.SelectedPageChanged += (s, e) => shown = e.Page;
             manager.AddOrSelectPage(new Page("Menu"));
+            Assert.Same(tabs.SelectedTabPage, shown);
+            Assert.Equal("Menu", shown.Text);
+            Assert.True(manager.GetControlById("Menu").Visible && !manager.GetControlById("Orders").Visible);
             manager.AddOrSelectPage(orders);
 
             Assert.Equal(new[] { "Menu", "Orders" }, Captions());
