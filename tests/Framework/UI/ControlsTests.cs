@@ -58,6 +58,20 @@ namespace Brarovo.Tests.Framework.UI
         }
 
         [Fact]
+        public void AClickedItemIsTheCaptionOnceTheMenuIsGone()
+        {
+            selector.ShowMenu();
+            var at = Item("Бар").Bounds;
+            var mouse = new MouseEventArgs(MouseButtons.Left, 1, at.X + 5, at.Y + 5, 0);
+            Ui.Raise(Menu, "OnMouseMove", mouse);
+            Ui.Raise(Menu, "OnMouseUp", mouse);
+
+            Assert.False(Menu.Visible);
+            Assert.Equal("Бар", selector.Button.Text);
+            Assert.Equal(new[] { "changed", "selection", "closed" }, events);
+        }
+
+        [Fact]
         public void OnClosingCanKeepTheListOpen()
         {
             selector.OnClosing += (selected, args) => args.Cancel = selected.Count == 1;

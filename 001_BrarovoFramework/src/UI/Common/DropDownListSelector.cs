@@ -49,7 +49,9 @@ namespace Brarovo.Framework.UI.Common
             OnSelectionChanged += DropDownListSelector_OnSelectionChanged;
 
             Button.ShowToolTips = true;
-            Menu.Closed += Menu_Closed;
+            // Mono hides the menu after an item's click without raising Closed, so the closed state
+            // follows the menu's visibility.
+            Menu.VisibleChanged += (sender, args) => { if (!Menu.Visible) Menu_Closed(sender, null); };
             Menu.Closing += Menu_Closing;
             Menu.Opened += Menu_Opened;
         }
