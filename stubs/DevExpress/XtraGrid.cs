@@ -1,6 +1,6 @@
 // Stand-in for DevExpress (not available here): the grid of 001/UI. A GridControl shows its main view's
 // visible columns over its data source (an IList) through a DataGridView; a view writes its rows, with a
-// header row of column captions, to an .xls file through NPOI.
+// header row of column captions, to an .xls file through NPOI, raising its progress as it goes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,6 +12,7 @@ using System.Xml.Linq;
 using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Export;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraPrinting;
@@ -187,6 +188,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event CustomColumnDataEventHandler CustomUnboundColumnData;
         public event RowCellStyleEventHandler RowCellStyle;
         public event CustomSummaryEventHandler CustomSummaryCalculate;
+        public event EventHandler<ProgressEventArgs> ExportProgress;
 
         public OptionsPrint OptionsPrint { get; } = new OptionsPrint();
         public OptionsView OptionsView { get; } = new OptionsView();
@@ -209,7 +211,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         }
 
         /// <summary>The visible columns' captions and each row's values.</summary>
-        internal IEnumerable<object[]> Rows(out string[] header, bool selectedOnly)
+        internal List<object[]> Rows(out string[] header, bool selectedOnly)
         {
             var columns = VisibleColumns;
             header = columns.Select(c => c.Caption ?? c.FieldName).ToArray();
@@ -222,8 +224,13 @@ namespace DevExpress.XtraGrid.Views.Grid
         public void ExportToXls(string fileName)
         {
             var rows = Rows(out string[] header, OptionsPrint.PrintSelectedRowsOnly);
-            XlsWriter.Write(new HSSFWorkbook(), fileName, header, rows);
+            // The rows are laid out in the sheet in the first phase; the text phase ends once the file is written.
+            XlsWriter.Write(new HSSFWorkbook(), fileName, header, rows.Select((row, i) => { OnExportProgress(ExportPhase.Link, i * 100 / rows.Count); return row; }));
+            OnExportProgress(ExportPhase.Text, 100);
         }
+
+        private void OnExportProgress(ExportPhase phase, int position) =>
+            ExportProgress?.Invoke(this, new ProgressEventArgs { Phase = phase, Position = position });
     }
 }
 

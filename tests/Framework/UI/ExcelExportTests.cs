@@ -107,10 +107,9 @@ namespace Brarovo.Tests.Framework.UI
             timer.Tick += (s, e) =>
             {
                 var progress = Application.OpenForms.OfType<ProgressBarForm>().FirstOrDefault();
-                if (progress != null)
+                if (progress != null && progress.buttonCancel.Enabled)
                 {
                     timer.Stop();
-                    progress.buttonCancel.Enabled = true;
                     progress.buttonCancel.PerformClick();
                 }
             };

@@ -231,6 +231,7 @@ namespace Brarovo.Framework.UI.Common.ExcelExport
 				if (ReferenceEquals(view, null))
 					return;
 
+				view.ExportProgress += ExportProgressHandler;
 				// The caller's handlers are attached before the layout and data are applied, so
 				// sorting, unbound values, styles and summaries match the source grid.
 				if (ExportParams.CustomSortDelegate != null)
