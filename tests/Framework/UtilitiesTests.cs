@@ -178,13 +178,20 @@ namespace Brarovo.Tests.Framework
             public string Echo(string text) => "echo " + text;
         }
 
-        // Under Mono the IPC channel itself cannot be created (its sink providers refuse the channel's
-        // "portName" property), so registration is checked up to the channel.
         [Fact]
-        public void ObjectsAreNamedByInterfaceAndIdentifierAndOnlyInterfacesRegister()
+        public void ARegisteredServiceAnswersThroughItsChannelAndOnlyInterfacesRegister()
         {
-            Assert.Equal("ipc://IEcho_7/srv_channel", RemotingHelper.GetObjectUrl(RemotingHelper.GetChannelName(nameof(IEcho), 7)));
             Assert.Throws<BrarovoException>(() => RemotingHelper.RegisterSingletonObjectForUsingThroughIpc<EchoService, EchoService>(7));
+            RemotingHelper.RegisterSingletonObjectForUsingThroughIpc<EchoService, IEcho>(7);
+            try
+            {
+                RemotingHelper.RegisterClientChannel();
+                Assert.Equal("echo hi", RemotingHelper.GetObjectFromChannel<IEcho>(RemotingHelper.GetChannelName(nameof(IEcho), 7)).Echo("hi"));
+            }
+            finally
+            {
+                RemotingHelper.UnregisterSingletonObject(typeof(IEcho), 7);
+            }
         }
     }
 }

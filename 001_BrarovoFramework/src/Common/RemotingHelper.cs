@@ -98,14 +98,19 @@ namespace Brarovo.Framework.Common
 			props["exclusiveAddressUse"] = exclusiveAddressUse;
 			props["connectionTimeout"] = (int) IpcPortConnectionTimeout.TotalMilliseconds;
 
+			// форматтерам передаём только их собственные параметры (Mono отвергает параметры канала)
+			IDictionary formatterProps = new Hashtable();
+			foreach (var key in new[] { "includeVersions", "strictBinding", "typeFilterLevel" })
+				formatterProps[key] = props[key];
+
 			// создаём безопасный IPC-канал
 			var ipcChannel = new IpcChannel(
 				props, 
-				new BinaryClientFormatterSinkProvider(props, null),
-				new BinaryServerFormatterSinkProvider(props, null));
+				new BinaryClientFormatterSinkProvider(formatterProps, null),
+				new BinaryServerFormatterSinkProvider(formatterProps, null));
 
-			// регистрируем канал
-			ChannelServices.RegisterChannel(ipcChannel, true);
+			// регистрируем канал (безопасно, если канал это поддерживает; в Mono IPC-каналы этого не поддерживают)
+			ChannelServices.RegisterChannel(ipcChannel, (object) ipcChannel is ISecurableChannel);
 			return ipcChannel;
 		}
 
@@ -243,8 +248,8 @@ namespace Brarovo.Framework.Common
 			// создаём безопасный IPC-канал
 			var ipcChannel = new IpcClientChannel(props, null);
 
-			// регистрируем канал
-			ChannelServices.RegisterChannel(ipcChannel, true);
+			// регистрируем канал (безопасно, если канал это поддерживает; в Mono IPC-каналы этого не поддерживают)
+			ChannelServices.RegisterChannel(ipcChannel, (object) ipcChannel is ISecurableChannel);
 			return ipcChannel;
 		}
 
