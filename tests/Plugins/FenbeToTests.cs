@@ -36,10 +36,12 @@ namespace Brarovo.Tests.Plugins
             string url = HostRun.FreeUrl();
             using (var backend = new PostbackServer.PostbackServer(url + "/"))
             {
-                HostRun.Plugin(Plugin, Scenario(url).StepsFor(5000, BilledKitchenOrder));
+                var output = HostRun.Plugin(Plugin, Scenario(url).StepsFor(5000, BilledKitchenOrder));
 
                 var body = JObject.Parse(backend.Bodies.Single());
                 Assert.Equal("7001", (string)body["cardNumber"]);
+                Assert.Contains("\"cardNumber\":\"***\"", output);
+                Assert.DoesNotContain("7001", output);
                 Assert.Equal(31, (int)body["orderNumber"]);
                 Assert.Equal("90909090-0000-4000-8000-000000000001", (string)body["groupId"]);
                 var items = body["items"].Select(i => $"{i["name"]}:{i["cookingState"]}:{i["type"]}");

@@ -6,6 +6,7 @@ namespace Get.Front.Plugin.FenbeTo.ApiClient
     using Get.Front.Plugin.FenbeTo.ApiClient.Models;
 
     using Newtonsoft.Json;
+    using Newtonsoft.Json.Linq;
 
     using Get.Front.Plugin.FenbeTo.Properties;
 
@@ -32,9 +33,11 @@ namespace Get.Front.Plugin.FenbeTo.ApiClient
                 // The log message says "Login request", but this is the order post.
                 PluginContext.Log.Info($"Sent " + req.Method + " Login request to url: " +
                                        $"\n{req.RequestUri}");
-                // The payload is logged in full, including the card number.
+                // The payload is logged with the card number masked.
                 var json = JsonConvert.SerializeObject(postOrderReq);
-                PluginContext.Log.Info("Request: \n" + json);
+                var loggedJson = JObject.Parse(json);
+                loggedJson["cardNumber"] = "***";
+                PluginContext.Log.Info("Request: \n" + loggedJson.ToString(Formatting.None));
                 var postBytes = Encoding.UTF8.GetBytes(json);
 
                 using (Stream requestStream = req.GetRequestStream())
