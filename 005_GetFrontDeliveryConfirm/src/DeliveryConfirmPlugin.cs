@@ -205,6 +205,7 @@ namespace Get.Front.DeliveryConfirm
         public void Dispose()
         {
             _subscriptions?.Dispose();
+            _editSessionQueue?.Dispose();
         }
     }
 }

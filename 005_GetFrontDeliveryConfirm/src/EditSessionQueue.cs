@@ -5,16 +5,19 @@ using Brarovo.Front.Api.Data.Orders;
 using Brarovo.Front.Api.Exceptions;
 using System;
 using System.Collections.Concurrent;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Get.Front.DeliveryConfirm
 {
     /// <summary>
     /// Holds new delivery orders until they can be confirmed; a background loop started by the
-    /// constructor drains it every ten seconds.
+    /// constructor drains it every ten seconds until the queue is disposed.
     /// </summary>
-    public class EditSessionQueue
+    public class EditSessionQueue : IDisposable
     {
+        private readonly CancellationTokenSource _cancellation = new CancellationTokenSource();
+
         public EditSessionQueue()
         {
             _queue = new ConcurrentQueue<IDeliveryOrder>();
@@ -34,11 +37,11 @@ namespace Get.Front.DeliveryConfirm
         {
             Task.Factory.StartNew(async () =>
             {
-                while (true)
+                while (!_cancellation.IsCancellationRequested)
                 {
                     // Waiting first gives a newly created order time to settle before its confirm
                     // time is changed.
-                    await Task.Delay(10000);
+                    await Task.Delay(10000, _cancellation.Token);
 
                     // Only the items present now are processed, so an order put back below waits
                     // for the next pass instead of being retried in a tight loop.
@@ -60,7 +63,9 @@ namespace Get.Front.DeliveryConfirm
                             }
 
                             // Only orders still in the New status are confirmed; any other status
-                            // is dropped from the queue with a notice to staff.
+                            // is dropped from the queue with a notice to staff. The status is read
+                            // from the order as it is now, not from the copy that was queued.
+                            deliveryOrder = PluginContext.Operations.GetDeliveryOrderById(deliveryOrder.Id);
                             if (deliveryOrder.DeliveryStatus != DeliveryStatus.New)
                             {
                                 PluginContext.Operations.AddWarningMessage($"Заказ №{deliveryOrder.Number} находится в статусе '{deliveryOrder.DeliveryStatus}' и не может быть автоматически подтвержден. Только заказы в статусе '{DeliveryStatus.New}' могут быть автоматически подтверждены.", DeliveryConfirmPlugin.Sender);
@@ -128,6 +133,14 @@ namespace Get.Front.DeliveryConfirm
 
                 throw e;
             }
+        }
+
+        /// <summary>
+        /// Stops the background loop; orders still queued are not confirmed.
+        /// </summary>
+        public void Dispose()
+        {
+            _cancellation.Cancel();
         }
     }
 }
