@@ -26,6 +26,11 @@ namespace Get.Plugin.CashierChooser
         /// </summary>
         public static Dictionary<string, string> SelectedCashiersByUser = new Dictionary<string, string>();
 
+        /// <summary>
+        /// How many 500 ms polls wait for the order edit screen (10 s) before the order is left.
+        /// </summary>
+        internal const int ScreenWaitPolls = 20;
+
         private IScreen _screen = null;
         private CompositeDisposable _subscriptions = new CompositeDisposable();
         private bool _fullLogging = Properties.Settings.Default.FullLogging;
@@ -62,9 +67,16 @@ namespace Get.Plugin.CashierChooser
 
                 // Polls every 500 ms until the screen notification reports the order edit screen,
                 // because TryEditCurrentOrder needs that screen open. It blocks the notification
-                // thread and never ends if that screen is not reached.
+                // thread, so an order whose edit screen is not reached in time is left unasked.
+                var polls = 0;
                 while (!(_screen is IOrderEditScreen))
                 {
+                    if (polls++ == ScreenWaitPolls)
+                    {
+                        PluginContext.Log.Warn($"The order editing screen was not opened. Order number {order.Number} [{order.Id}]");
+                        return;
+                    }
+
                     if (_fullLogging)
                     {
                         PluginContext.Log.Warn($"Awaiting transition to the order editing screen. Current screen: \"{_screen?.GetType()?.Name}\"");

@@ -39,11 +39,16 @@ namespace Get.Plugin.CashierChooser
             // waiting while order edit screen will be opened
             try
             {
-                // The loop has no timeout: if the order edit screen never appears, this call never
-                // returns. It relies on the ScreenChanged subscription updating _screen on another
-                // thread.
+                // The loop gives up when the order edit screen does not appear in time. It relies
+                // on the ScreenChanged subscription updating _screen on another thread.
+                var polls = 0;
                 while (!(_screen is IOrderEditScreen))
                 {
+                    if (polls++ == CashierSelectionHandler.ScreenWaitPolls)
+                    {
+                        PluginContext.Log.Warn($"The order editing screen was not opened. Order number {order.Number} [{order.Id}]");
+                        return;
+                    }
                     System.Threading.Thread.Sleep(500);
                 }
                 // Runs only once the edit screen is shown, so the popup and the edit act on the

@@ -68,5 +68,18 @@ namespace Brarovo.Tests.Plugins
             Assert.Contains("notice from CashierChooser: Выбран кассир Борис Кассиров. Заказ 22", output);
             Assert.Equal("Олег Официантов", Cashiers(output)[0]);
         }
+
+        [Fact]
+        public void OrderWhoseEditScreenNeverOpensIsLeftAndTheNextOrderIsAsked()
+        {
+            var scenario = Scenario();
+            var steps = (JArray)scenario["steps"];
+            scenario["steps"] = new JArray(steps[0], new JObject { ["do"] = "wait", ["ms"] = 11000 }, steps[7], steps[8], new JObject { ["do"] = "wait", ["ms"] = 3000 });
+
+            var output = HostRun.Plugin(Plugin, scenario);
+
+            Assert.Contains("The order editing screen was not opened. Order number 21", output);
+            Assert.Contains("notice from CashierChooser: Выбран кассир Анна Кассирова. Заказ 22", output);
+        }
     }
 }
