@@ -68,10 +68,10 @@ namespace Brarovo.Front.Api.TroykaPlugin
                 cardPayment -= bonusPayment;
 
                 // Cash given above the bill counts as change and is cut from the cash part, so
-                // card plus cash equals ResultSum. Example: ResultSum 900, card 300, cash 1000
-                // gives cash 600.
-                if ((cardPayment + cashPayment) > order.ResultSum)
-                    cashPayment = cashPayment - ((cardPayment + cashPayment) - order.ResultSum);
+                // card, cash and points together equal ResultSum. Example: ResultSum 900, card
+                // 300, points 100, cash 1000 gives cash 500.
+                if ((cardPayment + cashPayment + bonusPayment) > order.ResultSum)
+                    cashPayment = cashPayment - ((cardPayment + cashPayment + bonusPayment) - order.ResultSum);
 
                 PluginContext.Log.InfoFormat("CArd:{0}. Cash:{1}. Bonus:{2}", cardPayment, cashPayment, bonusPayment);
 

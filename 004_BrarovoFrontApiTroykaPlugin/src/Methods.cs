@@ -68,7 +68,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
                     var comp = new ChequeItem()
                     {
                         amount = compoundItem.PrimaryComponent.Price * compoundItem.Amount,
-                        product = compoundItem.PrimaryComponent.Product.Name,
+                        product = compoundItem.PrimaryComponent.Product.Number,
                         position = (ulong)i++,
                         quantity = (float)compoundItem.Amount,
                     };
@@ -81,7 +81,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
                         var mod = new ChequeItem
                         {
                             amount = m.Price * m.Amount,
-                            product = m.Product.Name,
+                            product = m.Product.Number,
                             position = (ulong)i++,
                             quantity = (float)m.Amount,
                         };
@@ -93,7 +93,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
                     var comp = new ChequeItem()
                     {
                         amount = compoundItem.SecondaryComponent.Price * compoundItem.Amount,
-                        product = compoundItem.SecondaryComponent.Product.Name,
+                        product = compoundItem.SecondaryComponent.Product.Number,
                         position = (ulong)i++,
                         quantity = (float)compoundItem.Amount,
                     };
@@ -104,7 +104,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
                         var mod = new ChequeItem
                         {
                             amount = m.Price * m.Amount,
-                            product = m.Product.Name,
+                            product = m.Product.Number,
                             position = (ulong)i++,
                             quantity = (float)m.Amount,
                         };
@@ -117,7 +117,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
                     var mods = new ChequeItem
                     {
                         amount = mod.Price * mod.Amount,
-                        product = mod.Product.Name,
+                        product = mod.Product.Number,
                         position = (ulong)i++,
                         quantity = (float)mod.Amount,
                     };

@@ -237,10 +237,11 @@ namespace Brarovo.Front.Api.TroykaPlugin
                         PluginContext.Log.InfoFormat("Success:{0}. Error code:{1}, error message:{2}. Max points:{3}. Extra:{4}", result.Success, result.ErrorCode, result.ErrorMessage, result.MaxPoints, result.Extra);
                         if (result.Success)
                         {
-                            var smsResult = viewManager.ShowInputDialog("Введите код из смс", InputTypes.Number) as INumberInputResult;
+                            // The code is read as a digit string, so its leading zeros are kept.
+                            var smsResult = viewManager.ShowExtendedInputDialog("Введите код из смс", "Введите код из смс", new ExtendedInputSettings { EnableNumericString = true, TabTitleNumericString = "Введите код из смс" }) as INumericStringInputResult;
                             if (smsResult == null)
                                 throw new PaymentActionFailedException("Не введен код из смс");
-                            smsToken = smsResult.Number.ToString();
+                            smsToken = smsResult.NumericString;
                         }
                         else
                             throw new PaymentActionFailedException(String.Format("Error code:{0}. Error Message:{1}", result.ErrorCode, result.ErrorMessage));
@@ -302,6 +303,13 @@ namespace Brarovo.Front.Api.TroykaPlugin
                 if (orderId == null)
                 {
                     throw new PaymentActionFailedException("Невозможно произвести возврат бонусов, не найден заказ");
+                }
+                // Pay sent no spend request for an earning order, so there is nothing to refund.
+                IDiscountItem earningDiscount = PluginContext.Operations.GetOrderById(orderId.Value).Discounts.FirstOrDefault(a => a.DiscountType.Name == Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.ExtraChargeType);
+                if (earningDiscount != null && !earningDiscount.DiscountType.Deleted && (sum == 1))
+                {
+                    PluginContext.Log.Info("Это было начисление. Возврат не отправляем!");
+                    return;
                 }
                 BonusItem o = StorageManager.Instance.TryGetBonusItemById(orderId.Value);
                 if (o == null)

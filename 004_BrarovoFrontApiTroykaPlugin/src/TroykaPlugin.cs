@@ -186,7 +186,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
             }
 
             var result = APIPCX.GetBalance("1", trackId, card, null);
-            PluginContext.Log.InfoFormat("Success:{0}. Error code:{1}, error message:{2}. Max points:{3}. MinPoints: {4} Extra:{5}\r\nCheque",
+            PluginContext.Log.InfoFormat("Success:{0}. Error code:{1}, error message:{2}. Max points:{3}. MinPoints: {4} Extra:{5}\r\nCheque\r\n{6}",
                 result.Success, result.ErrorCode, result.ErrorMessage, result.MaxPoints, result.MinPoints, result.Extra, result.Cheque);
 
             if (result.Success)

@@ -43,13 +43,6 @@ namespace FrontHost
             return answer == null ? null : new NumericStringResult { NumericString = (string)answer["numericString"] };
         }
 
-        /// <summary>The answer is the number; null cancels.</summary>
-        public IInputResult ShowInputDialog(string title, InputTypes inputTypes)
-        {
-            var answer = Next();
-            print($"[host] input '{title}': {answer?.ToString() ?? "cancelled"}");
-            return answer == null || answer.Type == JTokenType.Null ? null : new NumberResult { Number = (int)answer };
-        }
 
         public bool ShowYesNoPopup(string title, string message)
         {
@@ -93,8 +86,4 @@ namespace FrontHost
         public string Track3 => null;
     }
 
-    public class NumberResult : InputResult, INumberInputResult
-    {
-        public int Number { get; set; }
-    }
 }

@@ -71,6 +71,7 @@ namespace Brarovo.Tests.Plugins
             Assert.Contains("Track 2 is 1234567890=2512", output);
             Assert.Contains("notice from Тройка город: Карта 1234567890\r\nБаланс: 0.00 баллов\r\nКарта активна", output);
             Assert.Contains("<left>Доступно к списанию 0.00</left>", output);
+            Assert.Contains("Cheque\r\nТройка город\nКарта 1234567890", output);
         }
 
         [Fact]
@@ -87,6 +88,34 @@ namespace Brarovo.Tests.Plugins
         }
 
         [Fact]
+        public void CompoundItemsAreSentByNumberAndAReturnedEarningSendsNoRefund()
+        {
+            var scenario = Scenario(1, 2, 3);
+            scenario["products"].Last.AddAfterSelf(new JObject { ["number"] = "301", ["name"] = "Пицца", ["price"] = 300 });
+            ((JArray)scenario["orders"][0]["items"]).Add(new JObject { ["primary"] = "301", ["secondary"] = "301" });
+            ((JArray)scenario["steps"]).Add(new JObject { ["do"] = "returnPayment", ["id"] = EarningOrder });
+
+            var output = HostRun.Plugin(Plugin, scenario);
+
+            Assert.Equal(2, Regex.Matches(output, "Артикул: 301. Количество: 1. Сумма: 300").Count);
+            Assert.Contains("Это было начисление. Возврат не отправляем!", output);
+            Assert.DoesNotContain("Возвращено", output);
+        }
+
+        [Fact]
+        public void ChangeOfACashAndPointsPaymentLeavesThePointsPartOut()
+        {
+            var scenario = Scenario(1, 2, 3, 4, 5);
+            scenario["orders"][1]["payments"] = new JArray(new JObject { ["type"] = "7c0d0a31-1b2e-4c3d-8e4f-5a6b7c8d9e01", ["sum"] = 400 });
+            ((JArray)scenario["steps"]).Add(new JObject { ["do"] = "cashCheque", ["id"] = "b0b0b0b0-0000-4000-8000-000000000042" });
+
+            var output = HostRun.Plugin(Plugin, scenario);
+
+            Assert.Contains("Оплачено наличными: 300, картой: 0, бонусами: 50.", output);
+            Assert.Contains("<left>Списано 0.00, начислено 30.00</left>", output);
+        }
+
+        [Fact]
         public void PointsArePaidWithinTheLimitAndReturned()
         {
             var output = HostRun.Plugin(Plugin, Scenario(1, 2, 3, 4, 5, 6));
@@ -98,17 +127,19 @@ namespace Brarovo.Tests.Plugins
         }
 
         [Fact]
-        public void RefusedSmsCodeIsAskedAgain()
+        public void RefusedSmsCodeIsAskedAgainAndItsLeadingZeroIsKept()
         {
             var scenario = Scenario(1, 2, 3, 4, 5);
             scenario["settings"] = new JObject { ["AuthRequired"] = "True" };
-            ((JArray)scenario["answers"]).Add(1111);
-            ((JArray)scenario["answers"]).Add(7890);
+            var answers = (JArray)scenario["answers"];
+            answers[0]["numericString"] = answers[2]["numericString"] = "1234560789";
+            answers.Add(new JObject { ["numericString"] = "1111" });
+            answers.Add(new JObject { ["numericString"] = "0789" });
 
             var output = HostRun.Plugin(Plugin, scenario);
 
             Assert.Contains("error from Troika: Неверный код подтверждения", output);
-            Assert.Contains("input 'Введите код из смс': 7890", output);
+            Assert.Contains("input 'Введите код из смс': {\"numericString\":\"0789\"}", output);
             Assert.Contains("<left>Списано 50.00, начислено 0.00</left>", output);
         }
 
