@@ -145,6 +145,8 @@ namespace Brarovo.Front.Api.ElbeVio
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.Message);
+                PluginContext.Log.Error("Problem with adding discount: " + ex.Message);
+                throw;
             }
         }
 
@@ -159,6 +161,8 @@ namespace Brarovo.Front.Api.ElbeVio
             PluginContext.Log.Info("select the hierarchical menu from the POS");
             IProduct product = PluginContext.Operations.GetActiveProducts()
                 .FirstOrDefault(x => x.Number.ToString() == item.id);
+            if (product == null)
+                throw new InvalidOperationException("No active product with the number " + item.id);
             PluginContext.Log.Info("match the product between the POS to Evdarex");
             PluginContext.Log.Info("The product name: " + product.Name);
             PluginContext.Log.Info("The product SKU: " + product.Number);
@@ -238,7 +242,7 @@ namespace Brarovo.Front.Api.ElbeVio
                 PluginContext.Log.Info("The template of the product is null, adding the product");
                 PluginContext.Log.Info("The product name: " + product.Name);
                 PluginContext.Log.Info("The product SKU: " + product.Number);
-                editSession.AddOrderProductItem(1, product, order, guest, null, OrderItemCourse.MainCourse);
+                editSession.AddOrderProductItem(item.quantity, product, order, guest, null, OrderItemCourse.MainCourse);
             }
         }
 
@@ -287,6 +291,7 @@ namespace Brarovo.Front.Api.ElbeVio
             {
                 PluginContext.Log.Error("Problem with adding payment: " + ex.Message);
                 System.Console.WriteLine(ex.Message);
+                throw;
             }
         }
 

@@ -5,6 +5,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -22,11 +23,11 @@ namespace Brarovo.Tests.Plugins
         /// Starts the plugin in the host, sends the requests once its server answers, and returns the answers
         /// and what the host printed after it disposed the plugin.
         /// </summary>
-        private static (List<string> answers, string output, string url) Serve(JObject settings, params JObject[] orders)
+        private static (List<string> answers, string output, string url) Serve(JObject changes, params JObject[] orders)
         {
             string url = HostRun.FreeUrl() + "/";
             var scenario = HostRun.Example("ElbeVio");
-            scenario["settings"] = settings;
+            scenario.Merge(changes, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
             scenario["settings"]["LocalAPIAddress"] = url;
             scenario["steps"] = new JArray(new JObject { ["do"] = "wait", ["ms"] = 15000 });
             var run = Task.Run(() => HostRun.Plugin(Plugin, scenario));
@@ -82,20 +83,50 @@ namespace Brarovo.Tests.Plugins
         }
 
         [Fact]
-        public void TakeAwayOrderIsNotPaidWhenClosedOrderIsOffAndUnknownProductFailsWhole()
+        public void TakeAwayOrderIsNotPaidWhenClosedOrderIsOffAndUnknownProductOrDiscountFailsWhole()
         {
             var takeAway = SampleOrder();
             takeAway["orderType"] = "takeaway";
+            takeAway["items"][0]["quantity"] = 2;
+            takeAway["discount"] = 0;
             var unknown = SampleOrder();
             unknown["id"] = "kiosk-1002";
             unknown["items"][0]["id"] = "999";
+            var withoutDiscountType = SampleOrder();
 
-            var (answers, output, _) = Serve(new JObject { ["ClosedOrder"] = "False" }, takeAway, unknown);
+            var changes = new JObject { ["settings"] = new JObject { ["ClosedOrder"] = "False" }, ["discountTypes"] = new JArray() };
+            var (answers, output, _) = Serve(changes, takeAway, unknown, withoutDiscountType);
 
             Assert.Contains("order #1: order type set to 'Самовывоз'", output);
+            Assert.Contains("order #1: item 'Бургер' x2 at 350", output);
             Assert.DoesNotContain("paid", output);
             Assert.Equal(JObject.Parse("{\"OrderId\":\"kiosk-1002\",\"Content\":\"failed\",\"Result\":false}"), JObject.Parse(answers[2]));
+            Assert.Contains("No active product with the number 999", output);
+            Assert.Equal(JObject.Parse("{\"OrderId\":\"kiosk-1001\",\"Content\":\"failed\",\"Result\":false}"), JObject.Parse(answers[3]));
+            Assert.Contains("Problem with adding discount", output);
             Assert.DoesNotContain("order #2", output);
+        }
+
+        [Fact]
+        public void StopBeforeStartEndsQuietlyAndATakenAddressFailsThePluginStart()
+        {
+            new Brarovo.Front.Api.ElbeVio.API.HttpServer().Stop();
+
+            string url = HostRun.FreeUrl() + "/";
+            var taken = new System.Net.Sockets.TcpListener(IPAddress.Loopback, new Uri(url).Port);
+            taken.Start();
+            try
+            {
+                var scenario = HostRun.Example("ElbeVio");
+                scenario["settings"]["LocalAPIAddress"] = url;
+                scenario["steps"] = new JArray();
+
+                Assert.Contains("[host] plugin failed to start", HostRun.Plugin(Plugin, scenario));
+            }
+            finally
+            {
+                taken.Stop();
+            }
         }
     }
 }

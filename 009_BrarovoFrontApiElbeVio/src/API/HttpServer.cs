@@ -27,12 +27,23 @@ namespace Brarovo.Front.Api.ElbeVio.API
         {
             _task.Start();
             Console.WriteLine("Starting HttpServer...");
+            // A server that cannot start fails its caller.
+            _task.Wait();
         }
 
         public void Stop()
         {
-            _webApiHost?.Dispose();
             _ctsSelfHostTask?.Cancel();
+            // The start task is finished first, so the host it creates is the one disposed; a task
+            // that never started is cancelled by the token.
+            try
+            {
+                _task.Wait();
+            }
+            catch (AggregateException)
+            {
+            }
+            _webApiHost?.Dispose();
             _task.Dispose();
             Console.WriteLine("HttpServer stopped");
         }
@@ -47,6 +58,7 @@ namespace Brarovo.Front.Api.ElbeVio.API
             catch (Exception e)
             {
                 Console.WriteLine(string.Format("EX in starting server : {0}, {1}", e.Message, e.InnerException));
+                throw;
             }
         }
     }
