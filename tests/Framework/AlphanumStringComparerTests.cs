@@ -12,6 +12,7 @@ namespace Brarovo.Tests.Framework
         {
             Assert.True(_comparer.Compare("a2", "a10") < 0);
             Assert.True(_comparer.Compare("file10", "file9") > 0);
+            Assert.True(_comparer.Compare("order 12345678901234567890", "order 99999999999") > 0);
         }
 
         [Fact]

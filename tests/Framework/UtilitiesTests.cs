@@ -103,6 +103,31 @@ namespace Brarovo.Tests.Framework
 
             Assert.IsType<CardPaymentItemAdditionalData>(Assert.Single(found));
         }
+
+        public abstract class PluginBase
+        {
+        }
+
+        public abstract class IntermediatePlugin : PluginBase
+        {
+        }
+
+        public class IndirectPlugin : IntermediatePlugin
+        {
+        }
+
+        [Fact]
+        public void ATypeDerivedThroughAnAbstractClassIsLoaded()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "libs-" + Guid.NewGuid());
+            Directory.CreateDirectory(folder);
+            File.Copy(typeof(IndirectPlugin).Assembly.Location, Path.Combine(folder, "Plugins.dll"));
+            var found = new List<PluginBase>();
+
+            LibsLoader.LoadLibs(found, folder);
+
+            Assert.IsType<IndirectPlugin>(Assert.Single(found));
+        }
     }
 
     public class TextHelpersTests

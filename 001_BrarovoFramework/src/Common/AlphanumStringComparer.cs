@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Numerics;
 
 namespace Brarovo.Framework.Src.Common
 {
@@ -81,10 +82,9 @@ namespace Brarovo.Framework.Src.Common
 
                 if (char.IsDigit(spaceX[0]) && char.IsDigit(spaceY[0]))
                 {
-                    // Digit runs compare by value; a run too large for int throws
-                    // OverflowException.
-                    int thisNumericChunk = int.Parse(str1);
-                    int thatNumericChunk = int.Parse(str2);
+                    // Digit runs compare by value, whatever their length.
+                    BigInteger thisNumericChunk = BigInteger.Parse(str1);
+                    BigInteger thatNumericChunk = BigInteger.Parse(str2);
                     result = thisNumericChunk.CompareTo(thatNumericChunk);
                 }
                 else

@@ -67,14 +67,17 @@ namespace Brarovo.Framework.Common
 		/// <returns>Созданное событие, которое может использоваться для синхронизации между процессами с одинаковым kernel objects namespace (или null - в случае ошибки).</returns>
 		public static EventWaitHandle CreateNew(string name)
 		{
+			EventWaitHandle newEvent = null;
 			try
 			{
-				var newEvent = new EventWaitHandle(false, EventResetMode.AutoReset, Win32KernelObjectsHelper.GetKernelObjectName(name, true));
+				newEvent = new EventWaitHandle(false, EventResetMode.AutoReset, Win32KernelObjectsHelper.GetKernelObjectName(name, true));
 				SetFullAccessRights(newEvent);
 				return newEvent;
 			}
 			catch
 			{
+				// Созданное событие, права на которое не удалось выставить, закрываем.
+				newEvent?.Dispose();
 				return null;
 			}
 		}

@@ -94,7 +94,7 @@ namespace Brarovo.Framework.Common
 			props["strictBinding"] = false;
 			props["secure"] = true;
 			props["authorizedGroup"] = everyone.Value;
-			props["typeFilterLevel"] = "Full";
+			props["typeFilterLevel"] = "Low";
 			props["exclusiveAddressUse"] = exclusiveAddressUse;
 			props["connectionTimeout"] = (int) IpcPortConnectionTimeout.TotalMilliseconds;
 
@@ -155,7 +155,7 @@ namespace Brarovo.Framework.Common
 			LogFactory.Instance.GetLogger(typeof(RemotingHelper)).DebugFormat(
 				@"Type {0} has been registered on channel {1} as interface {2}",
 			    typeof(TService).Name, 
-				"", 
+				channelName, 
 				typeof(TInterface).Name);
 		}
 
@@ -203,7 +203,7 @@ namespace Brarovo.Framework.Common
 				LogFactory.Instance.GetLogger(typeof(RemotingHelper)).DebugFormat(
 					@"Type {0} has been registered on channel {1} as interface {2}",
 					instance.GetType().Name,
-					"",
+					channelName,
 					typeof(TInterface).Name);
 				LogFactory.Instance.GetLogger(typeof(RemotingHelper)).Info(@"Marshaled object URI: " + objRef.URI);
 			}

@@ -83,10 +83,19 @@ namespace Brarovo.Framework.POS
                     catch (PosControlException)
                     {
                         // When the first claim throws, the device is closed and reopened before
-                        // one more attempt; a second failure propagates out of the constructor.
+                        // one more attempt; a second failure closes the device and propagates out
+                        // of the constructor.
                         this.currentMSR.Close();
                         this.currentMSR.Open();
-                        this.currentMSR.Claim(CLAIM_TIMEOUT);
+                        try
+                        {
+                            this.currentMSR.Claim(CLAIM_TIMEOUT);
+                        }
+                        catch (PosControlException)
+                        {
+                            this.currentMSR.Close();
+                            throw;
+                        }
                     }
                 }
                 EnableDevice();
@@ -95,6 +104,7 @@ namespace Brarovo.Framework.POS
                 // eligible for another try.
                 activatedMSRs.Add(serviceObjectName);
             }
+            this.serviceObjectName = serviceObjectName;
             // Handlers are added on every construction, and the Msr is shared through POSWraper,
             // so building the same name twice subscribes the handlers again.
             this.currentMSR.DataEvent += OnMSRDataEvent;
@@ -104,6 +114,8 @@ namespace Brarovo.Framework.POS
         #region Методы работы с MSR
 
         private Msr currentMSR;
+
+        private string serviceObjectName;
 
         /// <summary>
         /// The static handlers read from the static instance, not from the sender, so the reader
@@ -159,11 +171,12 @@ namespace Brarovo.Framework.POS
         public static void Deactivate()
         {
             // Close is only called when both the instance and its Msr exist; the Msr field is then
-            // cleared, and the name stays in the activated list.
+            // cleared, and the name leaves the activated list, so a later Activate opens it again.
             if (instance != null && instance.currentMSR != null)
             {
                 instance.currentMSR.Close();
                 instance.currentMSR = null;
+                activatedMSRs.Remove(instance.serviceObjectName);
             }
         }
     }

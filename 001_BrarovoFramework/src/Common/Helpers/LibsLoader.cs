@@ -46,8 +46,8 @@ namespace Brarovo.Framework.Common.Helpers
                             {
                                 try
                                 {
-                                    // If this type inherits T OR implements T
-                                    if (type.BaseType == typeof(T) || type.GetInterface(str) != null)
+                                    // If this type inherits T, directly or not, OR implements T
+                                    if (type.IsSubclassOf(typeof(T)) || type.GetInterface(str) != null)
                                     {
                                         // Abstract types and types without a public parameterless
                                         // constructor throw here and are skipped after logging.

@@ -220,7 +220,8 @@ namespace Brarovo.Framework.Common.DataAccess.BDE
 
 			try
 			{
-				ushort result = Dbi.OpenBlob(m_cursor.RawCursor, record, (ushort) fieldIndex, Dbi.OpenMode.dbiREADWRITE);
+				// Opened read-only, since it is only read.
+				ushort result = Dbi.OpenBlob(m_cursor.RawCursor, record, (ushort) fieldIndex, Dbi.OpenMode.dbiREADONLY);
 				Dbi.CheckError(result);
 				m_blobField = fieldIndex;
 
