@@ -58,6 +58,23 @@ namespace Brarovo.Tests.Framework.UI
         }
 
         [Fact]
+        public void EqualValuesAreCheckedAndNullSelectionOrDataEmptiesTheMenu()
+        {
+            selector.SelectedData = new[] { new string("Бар".ToCharArray()) };
+            selector.ShowMenu();
+            Assert.True(((ToolStripMenuItem)Item("Бар")).Checked);
+            events.Clear();
+
+            selector.SelectedData = null;
+            Assert.False(((ToolStripMenuItem)Item("Бар")).Checked);
+            Assert.DoesNotContain("Бар", selector.Button.ToolTip ?? "");
+            Assert.Equal(new[] { "selection", "changed" }, events.OrderByDescending(e => e));
+
+            selector.Data = null;
+            Assert.DoesNotContain(Menu.Items.Cast<ToolStripItem>(), i => i.Text == "Бар");
+        }
+
+        [Fact]
         public void AClickedItemIsTheCaptionOnceTheMenuIsGone()
         {
             selector.ShowMenu();

@@ -13,6 +13,8 @@ namespace Brarovo.Tests.Framework.UI
         private sealed class Page : BaseTabPage
         {
             public bool MayClose = true;
+            public bool Loads = true;
+            public int LostFocusCount;
 
             public Page(string name) : base(name)
             {
@@ -21,17 +23,20 @@ namespace Brarovo.Tests.Framework.UI
             public override UserControl CreateControl() => new UserControl();
             public override string GetTabPageId() => TabBaseName;
             public override bool Closed(UserControl control) => MayClose;
+            public override bool LoadData(UserControl control) => Loads;
+            public override void LostFocus(UserControl control) => LostFocusCount++;
         }
 
         private sealed class Manager : BaseTabManager
         {
-            public bool Allowed = true;
+            /// <summary>How many permission checks pass.</summary>
+            public int Allowed = int.MaxValue;
 
             public Manager(XtraTabControl tabControl) : base(tabControl)
             {
             }
 
-            protected override bool CheckPermissionForPage(string pageId) => Allowed;
+            protected override bool CheckPermissionForPage(string pageId) => Allowed-- > 0;
         }
 
         private readonly XtraTabControl tabs = new XtraTabControl { Dock = DockStyle.Fill };
@@ -66,16 +71,21 @@ namespace Brarovo.Tests.Framework.UI
             manager.SetTabCaption("Orders-2", "Заказы");
             Assert.Equal("Заказы", manager.GetTabCaption("Orders-2"));
             Assert.Equal(new[] { "Orders-2", "Menu" }, manager.AllTabIds.OrderByDescending(i => i).ToArray());
+            int lostFocus = orders.LostFocusCount;
+            manager.SelectPageById("Menu");
+            Assert.Equal(lostFocus + 1, orders.LostFocusCount);
         }
 
         [Fact]
         public void RefusedPermissionShowsTheErrorInstead()
         {
-            manager.Allowed = false;
-
+            manager.Allowed = 0;
             var message = Ui.CloseMessageBox(() => manager.AddOrSelectPage(new Page("Secret")));
+            manager.Allowed = 1;
+            var afterCreation = Ui.CloseMessageBox(() => manager.AddOrSelectPage(new Page("Secret") { Loads = false }));
 
             Assert.Equal("Ошибка: OK", message);
+            Assert.Equal("Ошибка: OK", afterCreation);
             Assert.Empty(Captions());
         }
 
@@ -114,6 +124,8 @@ namespace Brarovo.Tests.Framework.UI
             menu.Items[1].PerformClick();
 
             Assert.Equal(new[] { "B" }, Captions());
+            manager.DeleteAllTabs();
+            Assert.Empty(((System.Collections.Generic.Dictionary<XtraTabPage, XtraTabPage>)typeof(BaseTabManager).GetField("prevSelectedPage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(manager)).Keys);
         }
 
         private static Point Center(Rectangle r) => new Point(r.X + r.Width / 2 - 10, r.Y + r.Height / 2);

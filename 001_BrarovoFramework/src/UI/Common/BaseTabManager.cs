@@ -93,7 +93,6 @@ namespace Brarovo.Framework.UI.Common
 		/// <summary>
 		/// Re-keys every per-tab map from lastId to newId and stores newId in the page Tag. If
 		/// newId is already in use, Add throws partway through and the maps are left out of step.
-		/// The lost-focus handler stays under lastId.
 		/// </summary>
 		public void ChangeId(String lastId, String newId)
 		{
@@ -113,6 +112,12 @@ namespace Brarovo.Framework.UI.Common
 				focusHandlersMap.Remove(lastId);
 				focusHandlersMap.Add(newId, focusHandler);
 				helpMap[newId] = helpMap[lastId];
+				helpMap.Remove(lastId);
+				if (lostFocusHandlersMap.ContainsKey(lastId))
+				{
+					lostFocusHandlersMap[newId] = lostFocusHandlersMap[lastId];
+					lostFocusHandlersMap.Remove(lastId);
+				}
 			}
 		}
 
@@ -359,6 +364,8 @@ namespace Brarovo.Framework.UI.Common
 			handlersMap.Remove(id);
 			helpMap.Remove(id);
 			focusHandlersMap.Remove(id);
+			lostFocusHandlersMap.Remove(id);
+			prevSelectedPage.Remove(tab);
 			tab.Dispose();
 
 			// Forces a full collection after each close, so closing n tabs runs 2n collections;
@@ -414,6 +421,7 @@ namespace Brarovo.Framework.UI.Common
 			else
 			{
 				GuiUtil.ShowErrorMessage(MainFormInstance.MainForm, Resources.BaseTabManagerNoRightsToViewInformation, Resources.ErrorMessageCaption);
+				return;
 			}
 
 			UpdateVisibility();

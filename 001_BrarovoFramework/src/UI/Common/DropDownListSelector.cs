@@ -90,23 +90,22 @@ namespace Brarovo.Framework.UI.Common
                 _selectedData.Clear();
                 if (value != null)
                 {
-                    // Null entries are dropped. Check marks are only synced when the menu items
-                    // are current; otherwise FillList applies them on the next build.
+                    // Null entries are dropped; a null value clears the selection.
                     _selectedData.AddRange(value.Cast<Object>().Where(item => !(item == null)));
-                    if (!needUpdateMenuItems)
-                    {
-                        using (Menu.WithoutLayout())
-                        {
-                            Menu
-                                .Items
-                                .OfType<ToolStripMenuItem>()
-                                .ForEach(menuItem => menuItem.Checked = _selectedData.Contains(menuItem.Tag));
-                        }
-                    }
-                    // A null value clears the selection but raises no change event and leaves the
-                    // check marks as they were.
-                    if (OnSelectionChanged != null) OnSelectionChanged();
                 }
+                // Check marks are only synced when the menu items are current; otherwise
+                // FillList applies them on the next build.
+                if (!needUpdateMenuItems)
+                {
+                    using (Menu.WithoutLayout())
+                    {
+                        Menu
+                            .Items
+                            .OfType<ToolStripMenuItem>()
+                            .ForEach(menuItem => menuItem.Checked = _selectedData.Contains(menuItem.Tag));
+                    }
+                }
+                if (OnSelectionChanged != null) OnSelectionChanged();
             }
         }
 
@@ -126,17 +125,16 @@ namespace Brarovo.Framework.UI.Common
                 if (value != null)
                 {
                     _data.AddRange(value.Cast<object>());
-                    // While the menu is shown it is rebuilt at once; otherwise the rebuild waits
-                    // until the button next opens it. A null value empties the data but does not
-                    // set the rebuild flag.
-                    if (Menu.Visible)
-                    {
-                        FillList();
-                    }
-                    else
-                    {
-                        needUpdateMenuItems = true;
-                    }
+                }
+                // While the menu is shown it is rebuilt at once; otherwise the rebuild waits
+                // until the button next opens it. A null value empties the data.
+                if (Menu.Visible)
+                {
+                    FillList();
+                }
+                else
+                {
+                    needUpdateMenuItems = true;
                 }
             }
         }
@@ -296,13 +294,13 @@ namespace Brarovo.Framework.UI.Common
                     .Select(dataItem => new ToolStripMenuItem(_listCaptionHandler(dataItem)) { Tag = dataItem, Checked = false })
                     .Do(menuItem => menuItem.Click += item_Click)
                     .ToArray();
-                // Matching uses reference equality on Tag, so a selected value that equals a data
-                // entry but is a different object stays unchecked.
+                // Matching uses Equals on Tag, as the selection's Contains does, so a selected
+                // value that equals a data entry but is a different object is checked too.
                 _selectedData.ForEach(
                     selectedItem =>
                         menuItems
                         .OfType<ToolStripMenuItem>()
-                        .Where(menuItem => menuItem.Tag == selectedItem)
+                        .Where(menuItem => Equals(menuItem.Tag, selectedItem))
                         .ForEach(item => item.Checked = true));
                 Menu.Items.AddRange(menuItems);
                 Menu.Items.Add(new ToolStripSeparator());

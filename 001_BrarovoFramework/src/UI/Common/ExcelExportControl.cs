@@ -322,6 +322,7 @@ namespace Brarovo.Framework.UI.Common
                         Button.Click += Button_Click_SingleMode;
                         // Dropping the menu means a later switch back to Menu mode builds a new
                         // one.
+                        popupMenu?.Dispose();
                         popupMenu = null;
                     }
                     break;
@@ -588,12 +589,12 @@ namespace Brarovo.Framework.UI.Common
                     OfficeHelper.SetObjectVisible( appObject, true );
                     OfficeHelper.ReleaseComReference( ref appObject );
                 }
-                catch ( ThreadAbortException )
+                catch ( Exception )
                 {
-                    // Only a thread abort closes the Excel instance here. The runtime rethrows
-                    // that exception after this block, and any other exception propagates with the
-                    // instance left open.
+                    // Any failure, a thread abort included, closes the Excel instance here, and
+                    // the exception propagates.
                     xlHelper.CloseOfficeObj( ref appObject );
+                    throw;
                 }
                 finally
                 {

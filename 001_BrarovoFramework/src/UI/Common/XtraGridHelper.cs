@@ -112,10 +112,10 @@ namespace Brarovo.Framework.UI.Common
 		    // Without grouping, every visible row is a data row. With RowCount 0 this returns -1.
 		    if (view.GroupedColumns.Count == 0)
 		        return view.RowCount - 1;
-		    // With grouping, the walk moves back past trailing group rows. The loop relies on at
-		    // least one data row being present below RowCount.
+		    // With grouping, the walk moves back past trailing group rows; with no data row it
+		    // ends at -1.
 		    int workingInd = view.RowCount - 1;
-		    while (!view.IsDataRow(workingInd))
+		    while (workingInd >= 0 && !view.IsDataRow(workingInd))
 		        --workingInd;
 		    return workingInd;
 		}
@@ -235,8 +235,8 @@ namespace Brarovo.Framework.UI.Common
                 if (imageList != null && i < imageList.Images.Count)
 			        oneEnumItem.ImageIndex = i;
 
-			    // Empty descriptions replace the text that AddEnum fills in.
-			    oneEnumItem.Description = string.Empty;
+			    // Each item is described by the name of its enum value.
+			    oneEnumItem.Description = oneEnumItem.Value.ToString();
 			}
 		}
 	}

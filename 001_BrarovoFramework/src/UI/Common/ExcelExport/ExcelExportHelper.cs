@@ -145,7 +145,7 @@ namespace Brarovo.Framework.UI.Common.ExcelExport
 			if (isCorrectSelectedRows)
 			{
 				var selectedRows = view.GetSelectedRows();
-				isCorrectSelectedRows = selectedRows != null;
+				isCorrectSelectedRows = selectedRows != null && selectedRows.Length > 0;
 				if (isCorrectSelectedRows)
 					selectedRowsInd = selectedRows[0];
 			}

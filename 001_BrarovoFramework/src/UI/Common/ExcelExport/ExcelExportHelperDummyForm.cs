@@ -282,7 +282,7 @@ namespace Brarovo.Framework.UI.Common.ExcelExport
 
 							// Не делаем колонки, ширина которых 0, шире, чем MAX_BESTFIT_WIDTH
 							if (width != 0 && bestWidth > width)
-								col.Width = Math.Min(bestWidth, MAX_BESTFIT_WIDTH);
+								col.Width = Math.Max(width, Math.Min(bestWidth, MAX_BESTFIT_WIDTH));
 						}
 
 					// All groups are expanded so every data row is visible for selection and

@@ -25,9 +25,10 @@ namespace Brarovo.Framework.UI.Common.ExcelExport
 
 		protected override void QueueTask(Task task)
 		{
-			// Each task gets its own new background thread, which ends when the task does. The
-			// thread does not keep the process alive.
+			// Each task gets its own new background COM-STA thread, which ends when the task does.
+			// The thread does not keep the process alive.
 			var thread = new Thread(() => TryExecuteTask(task)) { IsBackground = true };
+			thread.SetApartmentState(ApartmentState.STA);
 			thread.Start();
 		}
 
