@@ -387,13 +387,14 @@ namespace Brarovo.Framework.WpfCommon.AttachedServices {
 		/// <summary>
 		/// Both Checked and Unchecked clear every other button of the group to null, so at most one
 		/// button in a group holds a direction. Setting a sibling to null raises Indeterminate
-		/// rather than Checked or Unchecked, so this does not recurse. The lookup here is done
-		/// without the lock used by Register and Unregister.
+		/// rather than Checked or Unchecked, so this does not recurse. The group is copied under
+		/// the lock used by Register and Unregister.
 		/// </summary>
 		private static void UpdateIsCheckedForButtonsInGroup(ToggleButton currentSortingButton) {
-			var commonButtons = groupNameToElements[GetGroupName(currentSortingButton)];
-			// Assigning IsChecked while enumerating is allowed only because the handlers reached
-			// from here do not modify the group set.
+			List<ToggleButton> commonButtons;
+			lock (groupNameToElements) {
+				commonButtons = groupNameToElements[GetGroupName(currentSortingButton)].ToList();
+			}
 			foreach (var button in commonButtons.Where(btn => btn != currentSortingButton)) {
 				button.IsChecked = null;
 			}

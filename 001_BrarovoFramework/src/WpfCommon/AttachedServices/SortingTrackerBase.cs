@@ -167,7 +167,9 @@ namespace Brarovo.Framework.WpfCommon.AttachedServices
             // this tracker's comparer.
             if (args.OldValue != null)
                 ((ListCollectionView)args.OldValue).CustomSort = null;
-            if (args.NewValue != null && sortingTracker.CustomComparer != null)
+            // As in CustomComparerOrTrackChangesPropertyChanged, the comparer applies only while
+            // TrackChanges is true.
+            if (args.NewValue != null && sortingTracker.CustomComparer != null && sortingTracker.TrackChanges)
                 ((ListCollectionView)args.NewValue).CustomSort = sortingTracker.CustomComparer;
         }
         private static void PathPropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)

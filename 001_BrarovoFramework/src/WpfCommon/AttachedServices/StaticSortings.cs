@@ -322,9 +322,9 @@ namespace Brarovo.Framework.WpfCommon.AttachedServices
                     return null;
                 }
 
-                // A non-null SourceCollection that does not implement INotifyCollectionChanged
-                // makes this cast throw InvalidCastException. A null one gives null.
-                return (System.Collections.Specialized.INotifyCollectionChanged)View.SourceCollection;
+                // A SourceCollection that does not implement INotifyCollectionChanged, such as an
+                // array, is not tracked.
+                return View.SourceCollection as System.Collections.Specialized.INotifyCollectionChanged;
             }
         }
 

@@ -35,9 +35,9 @@ namespace Brarovo.Framework.WpfCommon.Converters
         /// </summary>
         private static bool TrueIsVisible(object parameter)
         {
-            // Only a null parameter or a boxed true keeps the normal mapping. Any other parameter,
-            // including text written in XAML, inverts it.
-            return parameter == null || parameter is bool && (bool) parameter;
+            // Only a null parameter or a true, boxed or written as text in XAML, keeps the normal
+            // mapping. Any other parameter inverts it.
+            return parameter == null || parameter is bool && (bool) parameter || bool.TrueString.Equals(parameter as string, StringComparison.OrdinalIgnoreCase);
         }
     }
 }

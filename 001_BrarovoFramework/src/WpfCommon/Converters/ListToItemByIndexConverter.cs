@@ -50,8 +50,9 @@ namespace Brarovo.Framework.WpfCommon.Converters
             var count = (int) values[1];
             var index = (int) (values.Length > 2 ? values[2] : parameter);
 
-            // The bounds check uses the bound count, not list.Count.
-            if (count > index)
+            // The index must be within both the bound count and the list, which may already be
+            // shorter than a count not yet updated.
+            if (count > index && list.Count > index)
             {
                 return list[index];
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Windows.Data;
 using System.Windows.Markup;
 using Brarovo.Framework.WpfCommon.Converters;
 
@@ -45,11 +46,46 @@ namespace Brarovo.Framework.WpfCommon.MarkupExtensions
         }
 
         /// <summary>
-        /// Evaluates the expression once, at markup load, and yields the result, not a converter.
+        /// Yields a converter that evaluates the expression over the bound values each time they
+        /// change.
         /// </summary>
         public override object ProvideValue(IServiceProvider serviceProvider)
         {
-            return new MultiLambdaConverter().Convert(Arguments, typeof(object), Expression, CultureInfo.CurrentUICulture);
+            return new ExpressionConverter(Expression);
+        }
+
+        /// <summary>
+        /// Evaluates the expression over the values of a multi-binding, or over the one value of a
+        /// binding as x0.
+        /// </summary>
+        private sealed class ExpressionConverter : IMultiValueConverter, IValueConverter
+        {
+            private readonly string expression;
+
+            public ExpressionConverter(string expression)
+            {
+                this.expression = expression;
+            }
+
+            public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+            {
+                return new MultiLambdaConverter().Convert(values, targetType, expression, culture);
+            }
+
+            public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+            {
+                return Convert(new[] { value }, targetType, parameter, culture);
+            }
+
+            public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+            {
+                throw new NotSupportedException();
+            }
+
+            public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+            {
+                throw new NotSupportedException();
+            }
         }
     }
 }

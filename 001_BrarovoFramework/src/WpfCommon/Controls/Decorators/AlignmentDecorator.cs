@@ -83,14 +83,15 @@ namespace Brarovo.Framework.WpfCommon.Controls.Decorators
 
         /// <summary>
         /// A child that is not a FrameworkElement has no ActualWidth or ActualHeight. The
-        /// decorator's own RenderSize is used for it instead.
+        /// decorator's own RenderSize is used for it instead. The child's margin is part of the
+        /// space it is arranged in.
         /// </summary>
         private Size GetArrangedSize(UIElement child)
         {
             var fe = child as FrameworkElement;
             if (fe != null)
             {
-                return new Size(fe.ActualWidth, fe.ActualHeight);
+                return new Size(fe.ActualWidth + fe.Margin.Left + fe.Margin.Right, fe.ActualHeight + fe.Margin.Top + fe.Margin.Bottom);
             }
 
             return RenderSize;

@@ -30,25 +30,50 @@ namespace Brarovo.Framework.WpfCommon.Controls.Panels
         /// </summary>
         private IScrollInfo childScrollInfo = new NullScrollInfo();
 
+        /// <summary>
+        /// The scroll owner, kept so that a child marked later gets it too.
+        /// </summary>
+        private ScrollViewer scrollOwner;
+
         private static void IsChildScrollInfoChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // The marked element must be a direct visual child of a ProxyPanel, or this cast
-            // fails.
+            // fails. A child not yet added to a panel is taken up when it is added.
             ProxyPanel proxyPanel = GetParentProxyPanel(d);
+            if (proxyPanel == null)
+            {
+                return;
+            }
             // Unsubscribing happens while childScrollInfo still refers to the old child, because
             // the generator is found through ChildPanel.
             if ((bool) e.OldValue)
             {
                 proxyPanel.UnsubscribeGenerator();
+                proxyPanel.childScrollInfo = new NullScrollInfo();
+                proxyPanel.InvalidateMeasure();
             }
             if ((bool) e.NewValue)
             {
                 // The element must implement IScrollInfo. Item changes are only tracked when it is
                 // also the items host Panel of an ItemsControl.
                 proxyPanel.childScrollInfo = (IScrollInfo) d;
+                if (proxyPanel.scrollOwner != null)
+                {
+                    proxyPanel.childScrollInfo.ScrollOwner = proxyPanel.scrollOwner;
+                }
                 proxyPanel.SubscribeGenerator();
                 // Remeasure so that the new child's extent and viewport are used.
                 proxyPanel.InvalidateMeasure();
+            }
+        }
+
+        protected override void OnVisualChildrenChanged(DependencyObject visualAdded, DependencyObject visualRemoved)
+        {
+            base.OnVisualChildrenChanged(visualAdded, visualRemoved);
+            // A child marked before it was added is taken up now.
+            if (visualAdded != null && (bool) visualAdded.GetValue(IsChildScrollInfoProperty))
+            {
+                IsChildScrollInfoChanged(visualAdded, new DependencyPropertyChangedEventArgs(IsChildScrollInfoProperty, false, true));
             }
         }
 
@@ -135,22 +160,26 @@ namespace Brarovo.Framework.WpfCommon.Controls.Panels
 
         /// <summary>
         /// Every child gets the full available size, and the panel reports that whole size as its
-        /// own.
+        /// own; along an infinite axis it reports the largest size its children want.
         /// </summary>
         protected override Size MeasureOverride(Size availableSize)
         {
+            var desiredSize = new Size();
             foreach (var child in InternalChildren.OfType<FrameworkElement>())
             {
                 child.Measure(availableSize);
+                desiredSize.Width = Math.Max(desiredSize.Width, child.DesiredSize.Width);
+                desiredSize.Height = Math.Max(desiredSize.Height, child.DesiredSize.Height);
             }
-            return availableSize;
+            return new Size(
+                double.IsInfinity(availableSize.Width) ? desiredSize.Width : availableSize.Width,
+                double.IsInfinity(availableSize.Height) ? desiredSize.Height : availableSize.Height);
         }
 
         protected override Size ArrangeOverride(Size finalSize)
         {
-            // Assumes the marked child is a Panel. It fills the panel and handles its own
-            // scrolling.
-            ChildPanel.Arrange(new Rect(new Point(0, 0), finalSize));
+            // The marked child, if any, fills the panel and handles its own scrolling.
+            (childScrollInfo as UIElement)?.Arrange(new Rect(new Point(0, 0), finalSize));
             // Followers get a rectangle the size of the full scroll extent, shifted back by the
             // current offsets. Example: offsets (0, 120) with extent 300×2000 give the rectangle
             // (0, −120, 300, 2000).
@@ -323,8 +352,8 @@ namespace Brarovo.Framework.WpfCommon.Controls.Panels
             get { return childScrollInfo.ScrollOwner; }
             set
             {
-                // The owner is held only by the current child. An owner assigned while the no-op
-                // implementation is in place is dropped.
+                // The owner is kept for a child marked later.
+                scrollOwner = value;
                 childScrollInfo.ScrollOwner = value;
                 InvalidateMeasure();
             }
