@@ -207,11 +207,14 @@ namespace Brarovo.Tests.Framework
         public void ARegisteredServiceAnswersThroughItsChannelAndOnlyInterfacesRegister()
         {
             Assert.Throws<BrarovoException>(() => RemotingHelper.RegisterSingletonObjectForUsingThroughIpc<EchoService, EchoService>(7));
+            var log = new log4net.Appender.MemoryAppender();
+            log4net.Config.BasicConfigurator.Configure(log);
             RemotingHelper.RegisterSingletonObjectForUsingThroughIpc<EchoService, IEcho>(7);
             try
             {
                 RemotingHelper.RegisterClientChannel();
                 Assert.Equal("echo hi", RemotingHelper.GetObjectFromChannel<IEcho>(RemotingHelper.GetChannelName(nameof(IEcho), 7)).Echo("hi"));
+                Assert.Contains(log.GetEvents(), e => e.RenderedMessage == $"Type EchoService has been registered on channel {RemotingHelper.GetChannelName(nameof(IEcho), 7)} as interface IEcho");
             }
             finally
             {
