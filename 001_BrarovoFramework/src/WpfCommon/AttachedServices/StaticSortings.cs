@@ -202,8 +202,30 @@ namespace Brarovo.Framework.WpfCommon.AttachedServices
                 if (registeredItemsControls.Add(itemsControl))
                 {
                     sortingTrackers.Add(new SortingTracker(itemsControl));
+                    // Released when the control leaves its window, and tracked again when it
+                    // returns.
+                    itemsControl.Unloaded += ItemsControlUnloaded;
                 }
             }
+        }
+
+        private static void ItemsControlUnloaded(object sender, RoutedEventArgs e)
+        {
+            var itemsControl = (System.Windows.Controls.ItemsControl)sender;
+            itemsControl.Unloaded -= ItemsControlUnloaded;
+            itemsControl.Loaded += ItemsControlLoaded;
+            lock (registeredItemsControls)
+            {
+                registeredItemsControls.Remove(itemsControl);
+                sortingTrackers.RemoveWhere(sortingTracker => sortingTracker.Release(itemsControl));
+            }
+        }
+
+        private static void ItemsControlLoaded(object sender, RoutedEventArgs e)
+        {
+            var itemsControl = (System.Windows.Controls.ItemsControl)sender;
+            itemsControl.Loaded -= ItemsControlLoaded;
+            PropertyChangedCallback(itemsControl, new DependencyPropertyChangedEventArgs());
         }
 
         #endregion
@@ -274,6 +296,20 @@ namespace Brarovo.Framework.WpfCommon.AttachedServices
                 SetViewFromItemsSource(itemsControl.ItemsSource);
 
                 tracker.Register(this);
+            }
+
+            /// <summary>
+            /// Drops the hooks that hold the control, if this tracker is the control's.
+            /// </summary>
+            public bool Release(ItemsControl control)
+            {
+                if (this.itemsControl != control)
+                {
+                    return false;
+                }
+                itemsSourcePropertyWrapper.RemoveValueChanged(control, ItemsSourcePropertyChanged);
+                tracker.UnRegister(this);
+                return true;
             }
 
             protected override string GetAssemblyName()
