@@ -212,12 +212,9 @@ namespace Brarovo.Front.Api.TroykaPlugin
         {
             try
             {
-                IDiscountItem discountItem = order.Discounts.FirstOrDefault(a => a.DiscountType.Name == Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.ExtraChargeType);
-                
-                // A sum of exactly 1 together with the extra-charge discount marks an earning
-                // order, so no spending request is sent; a genuine 1-point spend on such an order
-                // would be skipped too.
-                if (discountItem != null && !discountItem.DiscountType.Deleted && (sum == 1))
+                // An earning order gets no spending request; a genuine 1-point spend on such an
+                // order would be skipped too.
+                if (IsEarning(order, sum))
                 {
                     PluginContext.Log.Info("Это было начисление. Запрос не отправляем!");
                     return;
@@ -289,6 +286,15 @@ namespace Brarovo.Front.Api.TroykaPlugin
             }
         }
         /// <summary>
+        /// A sum of exactly 1 together with the extra-charge discount marks an earning order.
+        /// </summary>
+        private static bool IsEarning(IOrder order, decimal sum)
+        {
+            IDiscountItem discountItem = order.Discounts.FirstOrDefault(a => a.DiscountType.Name == Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.ExtraChargeType);
+            return discountItem != null && !discountItem.DiscountType.Deleted && (sum == 1);
+        }
+
+        /// <summary>
         /// An emergency cancel follows exactly the same refund path as a normal return.
         /// </summary>
         public void EmergencyCancelPayment(decimal sum, Guid? orderId, Guid paymentTypeId, Guid transactionId, IPointOfSale pos, IUser cashier, IReceiptPrinter printer, IViewManager viewManager, IPaymentDataContext context)
@@ -304,9 +310,9 @@ namespace Brarovo.Front.Api.TroykaPlugin
                 {
                     throw new PaymentActionFailedException("Невозможно произвести возврат бонусов, не найден заказ");
                 }
+                IOrder order = PluginContext.Operations.GetOrderById(orderId.Value);
                 // Pay sent no spend request for an earning order, so there is nothing to refund.
-                IDiscountItem earningDiscount = PluginContext.Operations.GetOrderById(orderId.Value).Discounts.FirstOrDefault(a => a.DiscountType.Name == Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.ExtraChargeType);
-                if (earningDiscount != null && !earningDiscount.DiscountType.Deleted && (sum == 1))
+                if (IsEarning(order, sum))
                 {
                     PluginContext.Log.Info("Это было начисление. Возврат не отправляем!");
                     return;
@@ -325,7 +331,6 @@ namespace Brarovo.Front.Api.TroykaPlugin
 
                 StorageManager.Instance.ChangeReceipt(orderId.Value, refundReceipt);
                 string opId = context.GetRollbackData();//TransactionID
-                IOrder order = PluginContext.Operations.GetOrderById(orderId.Value);
                 PluginContext.Log.InfoFormat("Вовзрат списания бонусов. Заказ {0}, сумма: {1}", opId, sum);
                 PluginContext.Log.InfoFormat("Карта: {0}", o.Card);
                 

@@ -69,7 +69,7 @@ namespace Brarovo.Framework.WpfCommon.MarkupExtensions
 
             public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
             {
-                return new MultiLambdaConverter().Convert(values, targetType, expression, culture);
+                return LambdaConverter.Invoke(expression, values);
             }
 
             public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
