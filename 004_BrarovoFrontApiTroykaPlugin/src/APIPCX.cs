@@ -144,7 +144,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
                 winpcxLib.InfoRequest balReq = PCX.CreateInfoRequest();
                 balReq.ClientID = ClientID;
                 balReq.ClientIDType = ClientID.Length > 10 ? 4 : 5;
-                winpcxLib.AuthResponse balres = PCX.CreateAuthResponse();
+                winpcxLib.AuthResponse balResp = PCX.CreateAuthResponse();
 
 
                 winpcxLib.Extension ext = PCX.CreateExtension();
@@ -181,13 +181,13 @@ namespace Brarovo.Front.Api.TroykaPlugin
 
                 // The card info items are read even when status is non-zero, so the log shows
                 // whatever the response holds in either case.
-                var status = PCX.GetInfo_V1(balReq, balres);
+                var status = PCX.GetInfo_V1(balReq, balResp);
 
-                for (int i = 0; i < balres.GetCardInfoItemCount(); i++)
+                for (int i = 0; i < balResp.GetCardInfoItemCount(); i++)
                 {
-                    var i1 = balres.GetCardInfoItemAt(i) as winpcxLib.CardInfoItem;
-                    PluginContext.Log.InfoFormat("Name:{0}. Type:{1}. Relation:{2}. Value:{3}", i1.Name, i1.Type, i1.Relation, i1.Value);
-                    if (i1.Name == "CS" && i1.Value != "A")
+                    var cardInfoItem = balResp.GetCardInfoItemAt(i) as winpcxLib.CardInfoItem;
+                    PluginContext.Log.InfoFormat("Name:{0}. Type:{1}. Relation:{2}. Value:{3}", cardInfoItem.Name, cardInfoItem.Type, cardInfoItem.Relation, cardInfoItem.Value);
+                    if (cardInfoItem.Name == "CS" && cardInfoItem.Value != "A")
                     {
                         active = false;
                     }
@@ -201,14 +201,14 @@ namespace Brarovo.Front.Api.TroykaPlugin
                 // empty value, which lands in the catch block.
                 if (status == 0 && active)
                 {
-                    return new PCXResult() { Success = true, Cheque = balres.ChequeMessage, MaxPoints = decimal.Parse(balres.MaxChequePoints) / 100, MinPoints = decimal.Parse(balres.MinChequePoints) / 100, active = active };
+                    return new PCXResult() { Success = true, Cheque = balResp.ChequeMessage, MaxPoints = decimal.Parse(balResp.MaxChequePoints) / 100, MinPoints = decimal.Parse(balResp.MinChequePoints) / 100, active = active };
                 }
                 else if (status == 0 && !active)
                 {
 
                     // The call itself succeeded, so Success stays true, but ErrorCode -1 with the
                     // message signals that redeeming points is not allowed for this card.
-                    return new PCXResult() { Success = true, ErrorCode = -1, Cheque = balres.ChequeMessage, ErrorMessage = "Списание запрещено", MaxPoints = decimal.Parse(balres.MaxChequePoints) / 100, MinPoints = decimal.Parse(balres.MinChequePoints) / 100, active = active };
+                    return new PCXResult() { Success = true, ErrorCode = -1, Cheque = balResp.ChequeMessage, ErrorMessage = "Списание запрещено", MaxPoints = decimal.Parse(balResp.MaxChequePoints) / 100, MinPoints = decimal.Parse(balResp.MinChequePoints) / 100, active = active };
 
                 }
                 else
@@ -227,7 +227,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
 
         }
 
-        public static PCXResult AuthPoints(decimal amountNal, decimal amountCard, decimal amountbouns, decimal withdrawbonus, string receipt, string chequeNUM, string clientID, List<ChequeItem> items, string purchaseID = null, string token = null)
+        public static PCXResult AuthPoints(decimal amountNal, decimal amountCard, decimal amountBonus, decimal withdrawbonus, string receipt, string chequeNUM, string clientID, List<ChequeItem> items, string purchaseID = null, string token = null)
         {
 
             // The token is left-padded with zeros to at least four characters: "7" becomes "0007".
@@ -262,7 +262,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
                 // The total is the sum of all four payment kinds, converted to minor units once;
                 // each payment item below is truncated separately, so the items can differ from
                 // the total by a unit.
-                authReq.Amount = ((int)((amountNal + amountCard + amountbouns + withdrawbonus) * 100)).ToString();
+                authReq.Amount = ((int)((amountNal + amountCard + amountBonus + withdrawbonus) * 100)).ToString();
 
 
                 // Authentication is attached only when both the purchase ID and the token are
@@ -299,11 +299,11 @@ namespace Brarovo.Front.Api.TroykaPlugin
                     authReq.Payment.AddItem(payItem);
                 }
 
-                if (amountbouns != 0)
+                if (amountBonus != 0)
                 {
                     winpcxLib.winpcxPaymentItem payItem = PCX.CreatePaymentItem();
                     payItem.PayMeans = "N";
-                    payItem.Amount = ((int)(amountbouns * 100)).ToString();
+                    payItem.Amount = ((int)(amountBonus * 100)).ToString();
                     authReq.Payment.AddItem(payItem);
                 }
 
@@ -322,19 +322,18 @@ namespace Brarovo.Front.Api.TroykaPlugin
                 // still returns whatever ID the response holds.
                 status = PCX.AuthPoints_V1(authReq, authResp, 0);
 
-                var x = authResp.Transaction.ID;
-                var date = authResp.Transaction.DateTime;
+                var transactionId = authResp.Transaction.ID;
 
 
 
                 if (status == 0)
                 {
-                    return new PCXResult() { Success = true, Cheque = authResp.ChequeMessage, TransactionID = x };
+                    return new PCXResult() { Success = true, Cheque = authResp.ChequeMessage, TransactionID = transactionId };
                 }
                 else
                 {
 
-                    return new PCXResult() { Success = false, ErrorCode = status, ErrorMessage = PCX.GetErrorMessage(status), Cheque = authResp?.ChequeMessage, TransactionID = x };
+                    return new PCXResult() { Success = false, ErrorCode = status, ErrorMessage = PCX.GetErrorMessage(status), Cheque = authResp?.ChequeMessage, TransactionID = transactionId };
                 }
 
 
@@ -350,7 +349,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
 
         }
 
-        public static PCXResult RefundPoints(decimal amountNal, decimal amountCard, decimal amountbouns, decimal withdrawbonus, string receipt, string cheque, string clientID, string origID, List<ChequeItem> items)
+        public static PCXResult RefundPoints(decimal amountNal, decimal amountCard, decimal amountBonus, decimal withdrawbonus, string receipt, string cheque, string clientID, string origID, List<ChequeItem> items)
         {
             try
             {
@@ -381,9 +380,9 @@ namespace Brarovo.Front.Api.TroykaPlugin
                 refReq.Extensions.AddItem(ext);
 
                 refReq.ClientID = clientID;
-                refReq.ClientIDType = clientID.Length > 10 ? 4 : 5; ;
+                refReq.ClientIDType = clientID.Length > 10 ? 4 : 5;
                 refReq.Currency = "643";
-                refReq.Amount = ((int)((amountNal + amountCard + amountbouns + withdrawbonus) * 100)).ToString();
+                refReq.Amount = ((int)((amountNal + amountCard + amountBonus + withdrawbonus) * 100)).ToString();
 
 
                 if (withdrawbonus != 0)
@@ -410,11 +409,11 @@ namespace Brarovo.Front.Api.TroykaPlugin
                     refReq.Payment.AddItem(payItem);
                 }
 
-                if (amountbouns != 0)
+                if (amountBonus != 0)
                 {
                     winpcxLib.winpcxPaymentItem payItem = PCX.CreatePaymentItem();
                     payItem.PayMeans = "N";
-                    payItem.Amount = ((int)(amountbouns * 100)).ToString();
+                    payItem.Amount = ((int)(amountBonus * 100)).ToString();
                     refReq.Payment.AddItem(payItem);
                 }
 
@@ -436,8 +435,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
 
 
 
-                var x = refResp.Transaction.ID;
-                var date = refResp.Transaction.DateTime;
+                var transactionId = refResp.Transaction.ID;
 
                 string str = "";
                 // The response extension parameters are collected as name=value lines for
@@ -462,12 +460,12 @@ namespace Brarovo.Front.Api.TroykaPlugin
 
                 if (status == 0)
                 {
-                    return new PCXResult() { Success = true, Cheque = refResp.ChequeMessage, TransactionID = x };
+                    return new PCXResult() { Success = true, Cheque = refResp.ChequeMessage, TransactionID = transactionId };
                 }
                 else
                 {
 
-                    return new PCXResult() { Success = false, ErrorCode = status, ErrorMessage = PCX.GetErrorMessage(status), Extra=str, Cheque= refResp?.ChequeMessage, TransactionID = x };
+                    return new PCXResult() { Success = false, ErrorCode = status, ErrorMessage = PCX.GetErrorMessage(status), Extra=str, Cheque= refResp?.ChequeMessage, TransactionID = transactionId };
                 }
 
 

@@ -12,7 +12,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
 		{
 			get
 			{
-				return instanse;
+				return instance;
 			}
 		}
 
@@ -75,7 +75,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
 			return bonusItem;
 		}
 
-		public void SetProcessed(Guid orderId,string TransactionID)
+		public void SetProcessed(Guid orderId,string transactionId)
 		{
 			using (OrderWithInfoDataContext orderWithInfoDataContext = new OrderWithInfoDataContext(this.connection))
 			{
@@ -87,12 +87,12 @@ namespace Brarovo.Front.Api.TroykaPlugin
 					return;
 				}
 				bonusItem.IsProcessed = true;
-				bonusItem.TransactionId = TransactionID;
+				bonusItem.TransactionId = transactionId;
 				orderWithInfoDataContext.SubmitChanges();
 			}
 		}
 
-		public void ChangeSum(Guid orderID, decimal Sum)
+		public void ChangeSum(Guid orderID, decimal sum)
 		{
 			using (OrderWithInfoDataContext orderWithInfoDataContext = new OrderWithInfoDataContext(this.connection))
 			{
@@ -103,7 +103,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
 				{
 					return;
 				}
-				bonusItem.Sum = Sum;
+				bonusItem.Sum = sum;
 				orderWithInfoDataContext.SubmitChanges();
 			}
 		}
@@ -113,7 +113,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
 		/// </summary>
 		public void AddBonusItem(Guid orderId,string card, string receipt,decimal sum)
 		{
-			BonusItem BonusItem = new BonusItem
+			BonusItem bonusItem = new BonusItem
 			{
 				Card = card,
 				Name = receipt,
@@ -124,7 +124,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
 			};
 			using (OrderWithInfoDataContext orderWithInfoDataContext = new OrderWithInfoDataContext(this.connection))
 			{
-				orderWithInfoDataContext.BonusItem.InsertOnSubmit(BonusItem);
+				orderWithInfoDataContext.BonusItem.InsertOnSubmit(bonusItem);
 				orderWithInfoDataContext.SubmitChanges();
 			}
 		}
@@ -175,6 +175,6 @@ namespace Brarovo.Front.Api.TroykaPlugin
 		/// Built eagerly when the type is first touched, so PluginContext must already be available
 		/// then.
 		/// </summary>
-		private static readonly StorageManager instanse = new StorageManager();
+		private static readonly StorageManager instance = new StorageManager();
 	}
 }

@@ -87,7 +87,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
                         cheque = order.Number.ToString(),
                         max_sum = result.MaxPoints,
                         min_sum = result.MinPoints,
-                        IsAuthRequired = Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.AuthRequired
+                        IsAuthRequired = Settings.Default.AuthRequired
                     });
                 }
                 else
@@ -139,14 +139,14 @@ namespace Brarovo.Front.Api.TroykaPlugin
             PluginContext.Log.InfoFormat("Card is {0}", tempCard);
             // With default settings, an accepted prefixed code is 13 characters: prefix "25" or
             // "26" (2) plus the identifier (10) plus one more character; a bare identifier is 10.
-            if (tempCard.Length == Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.IdentificatorLength + Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.EAN13.Length + 1
-                && tempCard.Substring(0, Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.EAN13.Length) == Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.EAN13
-                || tempCard.Length == Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.IdentificatorLength + Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.EAN13_mobile.Length + 1
-                && tempCard.Substring(0, Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.EAN13_mobile.Length) == Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.EAN13_mobile)
+            if (tempCard.Length == Settings.Default.IdentificatorLength + Settings.Default.EAN13.Length + 1
+                && tempCard.Substring(0, Settings.Default.EAN13.Length) == Settings.Default.EAN13
+                || tempCard.Length == Settings.Default.IdentificatorLength + Settings.Default.EAN13_mobile.Length + 1
+                && tempCard.Substring(0, Settings.Default.EAN13_mobile.Length) == Settings.Default.EAN13_mobile)
             {
                 PluginContext.Log.Info("Prefix is right. EAN13");
             }
-            else if (tempCard.Length == Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.IdentificatorLength)
+            else if (tempCard.Length == Settings.Default.IdentificatorLength)
             {
                 PluginContext.Log.Info("Card without prefix");
             }
@@ -166,8 +166,8 @@ namespace Brarovo.Front.Api.TroykaPlugin
                 PSXData psxData = context.GetRollbackData<PSXData>();
                 // With rounding on, fractional limits are floored, for example 123.75 becomes 123,
                 // so the proposed sum stays within the returned bounds.
-                decimal min_sum = Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.EnableRound ? Math.Floor(psxData.min_sum) : psxData.min_sum;
-                decimal max_sum = Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.EnableRound ? Math.Floor(psxData.max_sum) : psxData.max_sum;
+                decimal min_sum = Settings.Default.EnableRound ? Math.Floor(psxData.min_sum) : psxData.min_sum;
+                decimal max_sum = Settings.Default.EnableRound ? Math.Floor(psxData.max_sum) : psxData.max_sum;
                 if (viewManager.ShowYesNoPopup(String.Format("Доступно для списания {0} бонусов", max_sum),
                     "Если вы хотите оплатить бонусами, нажмите - \"Да\". Для начисления бонусов нажмите - \"Нет\""))
                 {
@@ -179,7 +179,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
                 {
                     // "No" means earning points: the payment is set to exactly 1 and the
                     // configured extra-charge discount type is added, which Pay later recognises.
-                    IDiscountType dt = PluginContext.Operations.GetDiscountTypes().FirstOrDefault(a => a.Name == Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.ExtraChargeType);
+                    IDiscountType dt = PluginContext.Operations.GetDiscountTypes().FirstOrDefault(a => a.Name == Settings.Default.ExtraChargeType);
                     if (dt != null)
                     {
                         operations.ChangePaymentItemSum(1, 1, 1, paymentItem, PluginContext.Operations.GetOrderById(order.Id), operations.AuthenticateByPin("YOUR_PIN"));
@@ -290,7 +290,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
         /// </summary>
         private static bool IsEarning(IOrder order, decimal sum)
         {
-            IDiscountItem discountItem = order.Discounts.FirstOrDefault(a => a.DiscountType.Name == Brarovo.Front.Api.TroykaPlugin.Properties.Settings.Default.ExtraChargeType);
+            IDiscountItem discountItem = order.Discounts.FirstOrDefault(a => a.DiscountType.Name == Settings.Default.ExtraChargeType);
             return discountItem != null && !discountItem.DiscountType.Deleted && (sum == 1);
         }
 
@@ -317,12 +317,12 @@ namespace Brarovo.Front.Api.TroykaPlugin
                     PluginContext.Log.Info("Это было начисление. Возврат не отправляем!");
                     return;
                 }
-                BonusItem o = StorageManager.Instance.TryGetBonusItemById(orderId.Value);
-                if (o == null)
+                BonusItem bonusItem = StorageManager.Instance.TryGetBonusItemById(orderId.Value);
+                if (bonusItem == null)
                 {
                     throw new PaymentActionFailedException("Невозможно найти данные о транзакции");
                 }
-                PluginContext.Log.InfoFormat("ID WAS {0}", o.Name ?? "");
+                PluginContext.Log.InfoFormat("ID WAS {0}", bonusItem.Name ?? "");
 
                 // Each refund gets a new receipt id, which is stored before the request, so the
                 // record reflects it even if the refund fails.
@@ -332,9 +332,9 @@ namespace Brarovo.Front.Api.TroykaPlugin
                 StorageManager.Instance.ChangeReceipt(orderId.Value, refundReceipt);
                 string opId = context.GetRollbackData();//TransactionID
                 PluginContext.Log.InfoFormat("Вовзрат списания бонусов. Заказ {0}, сумма: {1}", opId, sum);
-                PluginContext.Log.InfoFormat("Карта: {0}", o.Card);
+                PluginContext.Log.InfoFormat("Карта: {0}", bonusItem.Card);
                 
-                PCXResult result = APIPCX.RefundPoints(0, 0, 0, sum, refundReceipt, order.Number.ToString(), o.Card, opId, null);
+                PCXResult result = APIPCX.RefundPoints(0, 0, 0, sum, refundReceipt, order.Number.ToString(), bonusItem.Card, opId, null);
                 if (result.Success)
                 {
                     PluginContext.Log.Info(result.Cheque);

@@ -80,20 +80,19 @@ namespace Brarovo.Front.Api.TroykaPlugin
 
             // The watcher loads already deleted orders while it is built, so only deletions seen
             // afterwards raise OnOrderDeleted.
-            OrderWatcher ow = new OrderWatcher();
-            ow.OnOrderDeleted += OrderWatcher_OnOrderDeleted;
-            subscriptions.Push(PluginContext.Notifications.OrderChanged.Subscribe(ow));
+            OrderWatcher orderWatcher = new OrderWatcher();
+            orderWatcher.OnOrderDeleted += OrderWatcher_OnOrderDeleted;
+            subscriptions.Push(PluginContext.Notifications.OrderChanged.Subscribe(orderWatcher));
         }
 
         /// <summary>
         /// Reverses points for a deleted order. An unprocessed record is just removed, since
         /// nothing was credited for it.
         /// </summary>
-        private void OrderWatcher_OnOrderDeleted(object sender, IOrder e)
+        private void OrderWatcher_OnOrderDeleted(object sender, IOrder order)
         {
             try
             {
-                IOrder order = e;
 
                 PluginContext.Log.InfoFormat("Return order: {0}", order.Id);
                 BonusItem bonusItem = StorageManager.Instance.TryGetBonusItemById(order.Id);
@@ -135,11 +134,11 @@ namespace Brarovo.Front.Api.TroykaPlugin
 
                 // Reuses the stored Name as operation id when present, matching the id sent when
                 // points were added.
-                string TrackId = String.IsNullOrEmpty(bonusItem.Name) ? Guid.NewGuid().ToString() : bonusItem.Name;
+                string trackId = String.IsNullOrEmpty(bonusItem.Name) ? Guid.NewGuid().ToString() : bonusItem.Name;
 
                 // Refers to the TransactionId saved when points were added.
                 var result = APIPCX.RefundPoints(cashPayment, cardPayment, bonusPayment, 0m,
-                    TrackId, order.Number.ToString(), bonusItem.Card, bonusItem.TransactionId, itemsCh);
+                    trackId, order.Number.ToString(), bonusItem.Card, bonusItem.TransactionId, itemsCh);
 
                 if (result.Success)
                 {
