@@ -164,7 +164,7 @@ namespace Get.Front.DeliveryConfirm
         {
             try
             {
-                var listTyps = new List<Guid>();
+                var validOrderTypeIds = new List<Guid>();
 
                 foreach (var orderTypeId in Properties.Configuration.Default.CheckOrderTypeIds)
                 {
@@ -187,11 +187,11 @@ namespace Get.Front.DeliveryConfirm
                         throw new ConfigSettingsException($"Некорректный сервисный тип заказа для типа заказа '{typeInfo.Name}'({currentOrderTypeId}). Проверьте корректность данных в конфигурационном файле плагина и перезагрузите braratroFront.");
                     }
 
-                    listTyps.Add(currentOrderTypeId);
+                    validOrderTypeIds.Add(currentOrderTypeId);
                 }
 
                 // Assigned only after all ids pass, so a partly valid list is never used.
-                OrderTypeIds = new List<Guid>(listTyps);
+                OrderTypeIds = new List<Guid>(validOrderTypeIds);
                 return true;
             }
             catch (ConfigSettingsException ex)
