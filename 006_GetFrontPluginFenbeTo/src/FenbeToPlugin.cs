@@ -17,7 +17,7 @@ namespace Get.Front.Plugin.FenbeTo
     public class FenbeToPlugin : IFrontPlugin
     {
         public static Guid GroupId;
-        public static Guid DepartmetId;
+        public static Guid DepartmentId;
         /// <summary>
         /// Nothing shown reads or writes this map.
         /// </summary>
@@ -38,8 +38,8 @@ namespace Get.Front.Plugin.FenbeTo
             var restaurant = PluginContext.Operations.GetHostRestaurant();
             var terminalGroup = PluginContext.Operations.GetHostTerminalsGroup();
 
-            DepartmetId = restaurant.DepartmentId;
-            PluginContext.Log.Info($"DepartmetId: {DepartmetId}");
+            DepartmentId = restaurant.DepartmentId;
+            PluginContext.Log.Info($"DepartmentId: {DepartmentId}");
 
             GroupId = terminalGroup.Id;
             PluginContext.Log.Info($"GroupId: {GroupId}");
@@ -48,11 +48,11 @@ namespace Get.Front.Plugin.FenbeTo
             // cleared to null. BackUrl is not checked at all.
             if (Config.Default.QrUrl != null)
             {
-                PluginContext.Operations.AddNotificationMessage($"Get.Front.Plugin.FenbeTo: Плагин успешно запущен!", $"Get.Front.Plugin.FenbeTo");
+                PluginContext.Operations.AddNotificationMessage($"Get.Front.Plugin.FenbeTo: Плагин успешно запущен!", Consts.Sender);
             }
             else
             {
-                PluginContext.Operations.AddErrorMessage($"Get.Front.Plugin.FenbeTo: Проверьте правильность URL в конфигурационном файле", $"Get.Front.Plugin.FenbeTo");
+                PluginContext.Operations.AddErrorMessage($"Get.Front.Plugin.FenbeTo: Проверьте правильность URL в конфигурационном файле", Consts.Sender);
             }
         }
 

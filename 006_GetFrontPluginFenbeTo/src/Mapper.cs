@@ -31,7 +31,7 @@ namespace Get.Front.Plugin.FenbeTo
             }
             var request = new PostOrderReq()
             {
-                DepartmetId = FenbeToPlugin.DepartmetId,
+                DepartmentId = FenbeToPlugin.DepartmentId,
                 GroupId = FenbeToPlugin.GroupId,
                 OrderId = order.Id,
                 OrderNumber = order.Number,
@@ -100,7 +100,7 @@ namespace Get.Front.Plugin.FenbeTo
                                 CookingPlaceId = product.Product.CookingPlaceType.Id,
                                 Name = product.Product.Name,
                                 CookingState = ConvertBraratroProductStatusToCookingState(cookingItem.ProcessingStatus),
-                                Type = ConvertCookingPalaceNameToConstValue(product.Product.CookingPlaceType.Name),
+                                Type = ConvertCookingPlaceNameToConstValue(product.Product.CookingPlaceType.Name),
                             });
                         }
                     }
@@ -141,7 +141,7 @@ namespace Get.Front.Plugin.FenbeTo
                                 CookingPlaceId = compound.PrimaryComponent.Product.CookingPlaceType.Id,
                                 Name = compound.PrimaryComponent.Product.Name,
                                 CookingState = ConvertBraratroProductStatusToCookingState(cookingItem.ProcessingStatus),
-                                Type = ConvertCookingPalaceNameToConstValue(compound.PrimaryComponent.Product.CookingPlaceType.Name),
+                                Type = ConvertCookingPlaceNameToConstValue(compound.PrimaryComponent.Product.CookingPlaceType.Name),
                             });
                         }
                     }
@@ -159,7 +159,7 @@ namespace Get.Front.Plugin.FenbeTo
                                 CookingPlaceId = compound.SecondaryComponent.Product.CookingPlaceType.Id,
                                 Name = compound.SecondaryComponent.Product.Name,
                                 CookingState = ConvertBraratroProductStatusToCookingState(cookingItem.ProcessingStatus),
-                                Type = ConvertCookingPalaceNameToConstValue(compound.SecondaryComponent.Product.CookingPlaceType.Name),
+                                Type = ConvertCookingPlaceNameToConstValue(compound.SecondaryComponent.Product.CookingPlaceType.Name),
                             });
                         }
                     }
@@ -197,7 +197,7 @@ namespace Get.Front.Plugin.FenbeTo
         /// The match is by substring, in English or Russian, so a place named "Bar kitchen" is
         /// classed as food. Anything unmatched is treated as a drink.
         /// </summary>
-        private static string ConvertCookingPalaceNameToConstValue(string name)
+        private static string ConvertCookingPlaceNameToConstValue(string name)
         {
             // A null name throws here, and the caller's catch then fails the whole mapping.
             var nameLowerCase = name.ToLower();

@@ -25,7 +25,7 @@ namespace Brarovo.Tests.Plugins
             scenario["settings"]["QrUrl"] = null;
             var withoutQrUrl = HostRun.Plugin(Plugin, scenario);
 
-            Assert.Contains("DepartmetId: d0d0d0d0-0000-4000-8000-000000000001", started);
+            Assert.Contains("DepartmentId: d0d0d0d0-0000-4000-8000-000000000001", started);
             Assert.Contains("Плагин успешно запущен!", started);
             Assert.Contains("Проверьте правильность URL в конфигурационном файле", withoutQrUrl);
         }

@@ -14,7 +14,7 @@ namespace Get.Front.Plugin.FenbeTo.ApiClient.Models
         public Guid GroupId { get; set; }
 
         [JsonProperty("departmetId")]
-        public Guid DepartmetId { get; set; }
+        public Guid DepartmentId { get; set; }
 
         [JsonProperty("orderId")]
         public Guid OrderId { get; set; }
