@@ -145,7 +145,7 @@ namespace Get.Plugin.CashierChooser
                     // asked again on the next new order.
                     if (selectedIndex == -1)
                     {
-                        PluginContext.Operations.AddErrorMessage($"Кассир не выбран для заказа {tuple.order.Number}", "CashierChooser");
+                        PluginContext.Operations.AddErrorMessage($"Кассир не выбран для заказа {tuple.order.Number}", CashierChooserPlugin.PluginName);
                         PluginContext.Log.Error($"Cashier not selected for order {tuple.order.Number} [{tuple.order.Id}]");
                         return;
                     }
@@ -158,13 +158,13 @@ namespace Get.Plugin.CashierChooser
                     SelectedCashiersByUser.Add(currentUser.Name, selectedCashier);
                     PluginContext.Log.Info(
                         $"Selected cashier: {selectedCashier} for user {currentUser.Name}. Order number {order.Number} [{order.Id}]");
-                    PluginContext.Operations.AddNotificationMessage($"Выбран кассир {selectedCashier}. Заказ {tuple.order.Number}", "CashierChooser");
+                    PluginContext.Operations.AddNotificationMessage($"Выбран кассир {selectedCashier}. Заказ {tuple.order.Number}", CashierChooserPlugin.PluginName);
                 }
                 else
                 {
                     // Reached if configuration or users changed after startup; no choice is
                     // stored, so receipts keep the current user's name.
-                    PluginContext.Operations.AddErrorMessage("Не удалось выбрать кассира для печати чека. Проверьте настройки конфигурационного файла.", "CashierChooser");
+                    PluginContext.Operations.AddErrorMessage("Не удалось выбрать кассира для печати чека. Проверьте настройки конфигурационного файла.", CashierChooserPlugin.PluginName);
                     PluginContext.Log.Error($"Failed to select a cashier for receipt printing. Please check the configuration settings.");
                     selectedCashier = tuple.operations.GetCurrentUser().Name;
                 }

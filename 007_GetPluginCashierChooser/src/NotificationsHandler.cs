@@ -87,7 +87,7 @@ namespace Get.Plugin.CashierChooser
                     int cashierIndex = tuple.viewManager.ShowChooserPopup("Выберите кассира для печати", matchingUsers, -1, ButtonWidth.Normal);
                     if (cashierIndex == -1)
                     {
-                        PluginContext.Operations.AddErrorMessage($"Кассир не выбран для заказа {tuple.order.Number}", "CashierChooser");
+                        PluginContext.Operations.AddErrorMessage($"Кассир не выбран для заказа {tuple.order.Number}", CashierChooserPlugin.PluginName);
                         PluginContext.Log.Error($"Cashier not selected for order {tuple.order.Number} [{tuple.order.Id}]");
                         return;
                     }
@@ -97,7 +97,7 @@ namespace Get.Plugin.CashierChooser
                     var updatedOrder = PluginContext.Operations.GetOrderById(tuple.order.Id);
                     cashierName = matchingUsers[cashierIndex];
                     tuple.operationService.AddOrderExternalData(
-                        "CashierChooserInfo",
+                        CashierChooserPlugin.CashierChooserExternalDataKey,
                         cashierName
                         , false,
                         updatedOrder,
@@ -105,11 +105,11 @@ namespace Get.Plugin.CashierChooser
                     );
 
                     PluginContext.Log.Info($"Selected cashier: {cashierName}. Order number {updatedOrder.Number} [{updatedOrder.Id}]");
-                    PluginContext.Operations.AddNotificationMessage($"Выбран кассир {cashierName}. Заказ {tuple.order.Number}", "CashierChooser");
+                    PluginContext.Operations.AddNotificationMessage($"Выбран кассир {cashierName}. Заказ {tuple.order.Number}", CashierChooserPlugin.PluginName);
                 }
                 else
                 {
-                    PluginContext.Operations.AddErrorMessage($"Не удалось выбрать кассира для печати чека. Проверьте настройки конфигурационного файла.", "CashierChooser");
+                    PluginContext.Operations.AddErrorMessage($"Не удалось выбрать кассира для печати чека. Проверьте настройки конфигурационного файла.", CashierChooserPlugin.PluginName);
                     PluginContext.Log.Error($"Failed to select a cashier for receipt printing. Please check the configuration settings.");
 
                     cashierName = tuple.operationService.GetCurrentUser().Name;
