@@ -191,38 +191,38 @@ namespace Brarovo.Front.Api.ElbeVio
                     PluginContext.Log.Info("Done adding modifiers to the products");
                 }
 
-                Item item2 = new Item();
-                item2.id = "555741284";
-                item2.price = 0;
-                item2.name = "fries";
-                PluginContext.Log.Info("Add const item (fries): " + item2.name);
-                PluginContext.Log.Info("Add const item (fries): " + item2.id);
-                AddDefaultCompoundItemModifiers(item2, posCompoundItem, template, order,
+                Item friesItem = new Item();
+                friesItem.id = "555741284";
+                friesItem.price = 0;
+                friesItem.name = "fries";
+                PluginContext.Log.Info("Add const item (fries): " + friesItem.name);
+                PluginContext.Log.Info("Add const item (fries): " + friesItem.id);
+                AddDefaultCompoundItemModifiers(friesItem, posCompoundItem, template, order,
                     editSession);
-                AddDefaultCompoundItemComponentModifiers(item2, primaryComponent, template, order,
+                AddDefaultCompoundItemComponentModifiers(friesItem, primaryComponent, template, order,
                     editSession);
 
-                IReadOnlyList<ITemplatedModifierParams> product2 = PluginContext.Operations.GetTemplatedModifiersParamsByProduct(product);
+                IReadOnlyList<ITemplatedModifierParams> templatedModifiersParams = PluginContext.Operations.GetTemplatedModifiersParamsByProduct(product);
                 
                 PluginContext.Log.Info("Check if need to add no thanks product");
-                    if (product2.Count > 0)
+                    if (templatedModifiersParams.Count > 0)
                     {
                         if (item.selections.Count == 0)
                         {
-                            for (var i = 0; i < product2.Count; i++)
+                            for (var i = 0; i < templatedModifiersParams.Count; i++)
                             {
-                                if (product2[i].Product != null)
+                                if (templatedModifiersParams[i].Product != null)
                                 {
-                                    if (product2[i].Product.Name != null)
+                                    if (templatedModifiersParams[i].Product.Name != null)
                                     {
-                                        if (product2[i].Product.Name.Contains("thanks"))
+                                        if (templatedModifiersParams[i].Product.Name.Contains("thanks"))
                                         {
                                             PluginContext.Log.Info("add no thanks product");
-                                            PluginContext.Log.Info("SKU: " + product2[i].Product.Number);
+                                            PluginContext.Log.Info("SKU: " + templatedModifiersParams[i].Product.Number);
                                             var modifier = new Item();
-                                            modifier.id = product2[i].Product.Number;
-                                            modifier.name = product2[i].Product.Name;
-                                            modifier.price = double.Parse(product2[i].Product.Price.ToString());
+                                            modifier.id = templatedModifiersParams[i].Product.Number;
+                                            modifier.name = templatedModifiersParams[i].Product.Name;
+                                            modifier.price = double.Parse(templatedModifiersParams[i].Product.Price.ToString());
                                             modifier.quantity = 1;
                                             AddDefaultCompoundItemModifiers(modifier, posCompoundItem, template, order,
                                                 editSession);
@@ -265,8 +265,7 @@ namespace Brarovo.Front.Api.ElbeVio
         {
             try
             {
-                decimal totalPaymentSum;
-                totalPaymentSum = default(decimal);
+                decimal totalPaymentSum = default(decimal);
                 PluginContext.Log.Info("Start adding payments");
                 foreach (Transaction transaction in orderObject.transactions)
                 {

@@ -6,7 +6,7 @@ using Brarovo.Front.Api.Data.Orders;
 
 namespace Brarovo.Front.Api.ElbeVio
 {
-    public class EvdarexProductProduct : IProductGroup
+    public class EvdarexProductGroup : IProductGroup
     {
         public string Name { get; set; }
         public int MenuIndex { get; set; }
