@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 
-using Newtonsoft;
 using Newtonsoft.Json;
 
 namespace Brarovo.Front.Api.TroykaPlugin
@@ -201,20 +200,20 @@ namespace Brarovo.Front.Api.TroykaPlugin
                 // empty value, which lands in the catch block.
                 if (status == 0 && active)
                 {
-                    return new PCXResult() { Success = true, Cheque = balResp.ChequeMessage, MaxPoints = decimal.Parse(balResp.MaxChequePoints) / 100, MinPoints = decimal.Parse(balResp.MinChequePoints) / 100, active = active };
+                    return new PCXResult() { Success = true, Cheque = balResp.ChequeMessage, MaxPoints = decimal.Parse(balResp.MaxChequePoints) / 100, MinPoints = decimal.Parse(balResp.MinChequePoints) / 100, Active = active };
                 }
                 else if (status == 0 && !active)
                 {
 
                     // The call itself succeeded, so Success stays true, but ErrorCode -1 with the
                     // message signals that redeeming points is not allowed for this card.
-                    return new PCXResult() { Success = true, ErrorCode = -1, Cheque = balResp.ChequeMessage, ErrorMessage = "Списание запрещено", MaxPoints = decimal.Parse(balResp.MaxChequePoints) / 100, MinPoints = decimal.Parse(balResp.MinChequePoints) / 100, active = active };
+                    return new PCXResult() { Success = true, ErrorCode = -1, Cheque = balResp.ChequeMessage, ErrorMessage = "Списание запрещено", MaxPoints = decimal.Parse(balResp.MaxChequePoints) / 100, MinPoints = decimal.Parse(balResp.MinChequePoints) / 100, Active = active };
 
                 }
                 else
                 {
 
-                    return new PCXResult() { Success = false, ErrorCode = status, ErrorMessage = PCX.GetErrorMessage(status), active = active };
+                    return new PCXResult() { Success = false, ErrorCode = status, ErrorMessage = PCX.GetErrorMessage(status), Active = active };
                 }
 
             }

@@ -38,7 +38,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
             List<ChequeItem> cheque = new List<ChequeItem>();
 
             // Deleted items and zero-price products are left out.
-            foreach (var item in order.Items.Where(a => a is IOrderProductItem).Select(a => a as IOrderProductItem).Where(orderItemProduct => !orderItemProduct.Deleted).Where(orderItemProduct => orderItemProduct.Price != 0m))
+            foreach (var item in order.Items.OfType<IOrderProductItem>().Where(orderItemProduct => !orderItemProduct.Deleted).Where(orderItemProduct => orderItemProduct.Price != 0m))
             {
                 cheque.Add(new ChequeItem
                 {
@@ -61,7 +61,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
                     i++;
                 }
             }
-            foreach (var compoundItem in order.Items.Where(a => a is IOrderCompoundItem).Select(a => a as IOrderCompoundItem).Where(orderItemProduct => !orderItemProduct.Deleted))
+            foreach (var compoundItem in order.Items.OfType<IOrderCompoundItem>().Where(orderItemProduct => !orderItemProduct.Deleted))
             {
                 if (compoundItem.PrimaryComponent != null)
                 {

@@ -14,6 +14,6 @@ namespace Brarovo.Front.Api.TroykaPlugin
         public string Extra { get; set; }
         public string Cheque { get; set; }
         public decimal MinPoints { get; internal set; }
-        public bool active { get; set; }
+        public bool Active { get; set; }
     }
 }

@@ -179,11 +179,11 @@ namespace Brarovo.Front.Api.TroykaPlugin
                 {
                     // "No" means earning points: the payment is set to exactly 1 and the
                     // configured extra-charge discount type is added, which Pay later recognises.
-                    IDiscountType dt = PluginContext.Operations.GetDiscountTypes().FirstOrDefault(a => a.Name == Settings.Default.ExtraChargeType);
-                    if (dt != null)
+                    IDiscountType discountType = PluginContext.Operations.GetDiscountTypes().FirstOrDefault(a => a.Name == Settings.Default.ExtraChargeType);
+                    if (discountType != null)
                     {
                         operations.ChangePaymentItemSum(1, 1, 1, paymentItem, PluginContext.Operations.GetOrderById(order.Id), operations.AuthenticateByPin("YOUR_PIN"));
-                        operations.AddDiscount(dt, operations.GetOrderById(order.Id), operations.AuthenticateByPin("YOUR_PIN"));
+                        operations.AddDiscount(discountType, operations.GetOrderById(order.Id), operations.AuthenticateByPin("YOUR_PIN"));
                     }
                     else
                     {

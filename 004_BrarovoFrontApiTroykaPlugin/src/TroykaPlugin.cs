@@ -195,7 +195,7 @@ namespace Brarovo.Front.Api.TroykaPlugin
                 // lines; shorter slips are shown whole.
                 if (chequeParts.Length >= 6)
                     PluginContext.Operations.AddNotificationMessage(String.Format("{0}\r\n{1} {2} {3}\r\n{4}",
-                        chequeParts[1], chequeParts[3], chequeParts[4], chequeParts[5], result.active ? "Карта активна" : "Карта ограничена"), "Тройка город");
+                        chequeParts[1], chequeParts[3], chequeParts[4], chequeParts[5], result.Active ? "Карта активна" : "Карта ограничена"), "Тройка город");
                 else
                     PluginContext.Operations.AddNotificationMessage(result.Cheque, "Тройка город");
                 PluginContext.Log.Info(result.Cheque);
