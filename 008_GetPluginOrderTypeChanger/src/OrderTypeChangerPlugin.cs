@@ -114,9 +114,9 @@ namespace Get.Plugin.OrderTypeChanger
                 Thread.Sleep(1000);
                 // The order is fetched again by id rather than reusing the event entity, so
                 // SetOrderType gets the current state of the order.
-                var o = PluginContext.Operations.TryGetDeliveryOrderById(order.Id);
-                PluginContext.Operations.SetOrderType(newOrderType, o, PluginContext.Operations.GetDefaultCredentials());
-                PluginContext.Log.Info($"Order {o.Number}[{o.Id}] updated with type \"{newOrderType.Name}\"[{newOrderType.Id}].");
+                var currentOrder = PluginContext.Operations.TryGetDeliveryOrderById(order.Id);
+                PluginContext.Operations.SetOrderType(newOrderType, currentOrder, PluginContext.Operations.GetDefaultCredentials());
+                PluginContext.Log.Info($"Order {currentOrder.Number}[{currentOrder.Id}] updated with type \"{newOrderType.Name}\"[{newOrderType.Id}].");
             }
             catch (Exception ex) when (ex is EntityAlreadyInUseException || ex is EntityModifiedException)
             {
