@@ -137,7 +137,7 @@ namespace Brarovo.Front.Api.ElbeVio
                 PluginContext.Log.Info("adding the discount, the discount is: " + discount);
 
                 IDiscountType discountType = PluginContext.Operations.GetDiscountTypes()
-                    .Last(x => x.Deleted == false && x.IsActive == true && x.DiscountByFlexibleSum);
+                    .Last(x => !x.Deleted && x.IsActive && x.DiscountByFlexibleSum);
 
                 editSession.AddFlexibleSumDiscount(discount, discountType, newOrder);
 
