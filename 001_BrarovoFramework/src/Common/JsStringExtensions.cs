@@ -67,19 +67,19 @@ namespace Brarovo.Framework.Common
                 return "\"\"";
             }
             int length = value.Length;
-            bool flag = false;
+            bool needsEncoding = false;
             for (int i = 0; i < length; i++)
             {
                 char ch = value[i];
                 // A first pass decides whether any character needs escaping; if none does, the
                 // input string comes back without being copied.
-                if ((((ch < ' ') || (((ch == '"') || (ch == '\'')) || (ch == '<'))) || ((ch == '>') || (ch == '\\'))))
+                if (ch < ' ' || ch == '"' || ch == '\'' || ch == '<' || ch == '>' || ch == '\\')
                 {
-                    flag = true;
+                    needsEncoding = true;
                     break;
                 }
             }
-            if (!flag)
+            if (!needsEncoding)
             {
                 if (!addDoubleQuotes)
                 {
@@ -94,8 +94,8 @@ namespace Brarovo.Framework.Common
             }
             for (int j = 0; j < length; j++)
             {
-                char ch2 = value[j];
-                switch (ch2)
+                char ch = value[j];
+                switch (ch)
                 {
                     case '\b':
                         builder.Append(@"\b");
@@ -128,17 +128,17 @@ namespace Brarovo.Framework.Common
                     case '<':
                     case '>':
                     case '\'':
-                        builder.AppendFormat(@"\u{0:x4}", (int)ch2);
+                        builder.AppendFormat(@"\u{0:x4}", (int)ch);
                         break;
 
                     default:
-                        if (ch2 < ' ')
+                        if (ch < ' ')
                         {
-                            builder.AppendFormat(@"\u{0:x4}", (int)ch2);
+                            builder.AppendFormat(@"\u{0:x4}", (int)ch);
                         }
                         else
                         {
-                            builder.Append(ch2);
+                            builder.Append(ch);
                         }
                         break;
                 }

@@ -41,13 +41,13 @@ namespace Brarovo.Framework.Common.Helpers
                         {
                             Log.InfoFormat("Assembly full name: {0}", assembly.FullName);
 
-                            string str = typeof(T).FullName; // Interface text name
+                            string interfaceName = typeof(T).FullName;
                             foreach (Type type in assembly.GetExportedTypes())
                             {
                                 try
                                 {
                                     // If this type inherits T, directly or not, OR implements T
-                                    if (type.IsSubclassOf(typeof(T)) || type.GetInterface(str) != null)
+                                    if (type.IsSubclassOf(typeof(T)) || type.GetInterface(interfaceName) != null)
                                     {
                                         // Abstract types and types without a public parameterless
                                         // constructor throw here and are skipped after logging.

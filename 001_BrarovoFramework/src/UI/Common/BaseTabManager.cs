@@ -38,7 +38,7 @@ namespace Brarovo.Framework.UI.Common
 		/// Флаг, показывающий обновляется ли в данный момент видимость таб контрола. Изменился в этом классе и в контуре,
 		/// который подписан на событие об обновлении видимости.
 		/// </summary>
-		private bool updatetingVisibility;
+		private bool updatingVisibility;
 
 		public BaseTabManager(XtraTabControl tabControl)
 		{
@@ -64,7 +64,7 @@ namespace Brarovo.Framework.UI.Common
 			get { return tabControl; }
 		}
 
-		private VisibilityUpdated acs;
+		private VisibilityUpdated visibilityUpdated;
 
 		public List<String> AllTabIds
 		{
@@ -87,7 +87,7 @@ namespace Brarovo.Framework.UI.Common
 		/// </summary>
 		public bool UpdatetingVisibility
 		{
-			get { return updatetingVisibility; }
+			get { return updatingVisibility; }
 		}
 
 		/// <summary>
@@ -537,7 +537,7 @@ namespace Brarovo.Framework.UI.Common
 			var lastVisibleState = tabControl.Visible;
 			// Raised while Visible changes so handlers of the control's own visibility events can
 			// tell that the manager caused the change.
-			updatetingVisibility = true;
+			updatingVisibility = true;
 			if (tabControl.TabPages.Count > 0)
 			{
 				tabControl.Visible = true;
@@ -550,11 +550,11 @@ namespace Brarovo.Framework.UI.Common
 				}
 				tabControl.Visible = false;
 			}
-			updatetingVisibility = false;
+			updatingVisibility = false;
 			// Subscribers are notified only when the visible state actually flips.
-			if (lastVisibleState != tabControl.Visible && acs != null)
+			if (lastVisibleState != tabControl.Visible && visibilityUpdated != null)
 			{
-				acs();
+				visibilityUpdated();
 			}
 		}
 
@@ -698,22 +698,22 @@ namespace Brarovo.Framework.UI.Common
 			add
 			{
 				VisibilityUpdated oldHandler, temp;
-				// Lock-free add and remove: retried until no other thread changed acs between
+				// Lock-free add and remove: retried until no other thread changed visibilityUpdated between
 				// reading it and swapping in the combined delegate.
 				do
 				{
-					oldHandler = acs;
+					oldHandler = visibilityUpdated;
 					temp = (VisibilityUpdated)Delegate.Combine(oldHandler, value);
-				} while (Interlocked.CompareExchange(ref acs, temp, oldHandler) != oldHandler);
+				} while (Interlocked.CompareExchange(ref visibilityUpdated, temp, oldHandler) != oldHandler);
 			}
 			remove
 			{
 				VisibilityUpdated oldHandler, temp;
 				do
 				{
-					oldHandler = acs;
+					oldHandler = visibilityUpdated;
 					temp = (VisibilityUpdated)Delegate.Remove(oldHandler, value);
-				} while (Interlocked.CompareExchange(ref acs, temp, oldHandler) != oldHandler);
+				} while (Interlocked.CompareExchange(ref visibilityUpdated, temp, oldHandler) != oldHandler);
 			}
 		}
 	}

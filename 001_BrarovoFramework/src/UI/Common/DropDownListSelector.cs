@@ -91,7 +91,7 @@ namespace Brarovo.Framework.UI.Common
                 if (value != null)
                 {
                     // Null entries are dropped; a null value clears the selection.
-                    _selectedData.AddRange(value.Cast<Object>().Where(item => !(item == null)));
+                    _selectedData.AddRange(value.Cast<Object>().Where(item => item != null));
                 }
                 // Check marks are only synced when the menu items are current; otherwise
                 // FillList applies them on the next build.

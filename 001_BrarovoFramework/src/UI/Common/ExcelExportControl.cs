@@ -479,7 +479,9 @@ namespace Brarovo.Framework.UI.Common
 
             // The two export mode values are passed through unchanged. Which one is used depends
             // only on whether the progress form is shown.
-            var exportMode = (showProgressFormLocal ? (ExportModes)89 : (ExportModes)120);
+            var exportMode = showProgressFormLocal
+                ? ExportModes.Default
+                : ExportModes.RestoreMasks | ExportModes.HorzAutoFit | ExportModes.VertAutoFit | ExportModes.AutoScale;
             IList< ExcelSheetInfo > sheetsInfo;
 
             if ( Sheets == null )

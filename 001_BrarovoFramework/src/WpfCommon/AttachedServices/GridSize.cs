@@ -38,7 +38,7 @@ namespace Brarovo.Framework.WpfCommon.AttachedServices
             SetDimensionItemsCount(
                 grid.RowDefinitions,
                 (int)args.NewValue,
-                heigth => new RowDefinition { Height = heigth });
+                height => new RowDefinition { Height = height });
         }
 
         private static void ColumnsCountChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs args)

@@ -15,33 +15,33 @@ namespace Brarovo.Framework.WpfCommon.Converters
         {
             // A null value gives 0. Strings are parsed with the current thread culture, not the
             // binding culture. Values that cannot be converted throw.
-            var doubleValue = System.Convert.ToDecimal(value);
+            var decimalValue = System.Convert.ToDecimal(value);
             // A parameter that is not a MoneyDisplayFormat, including null or text, falls back to
             // SettingsDefined.
-            var format = (MoneyDisplayFormat) (parameter is MoneyDisplayFormat ? (MoneyDisplayFormat) parameter : MoneyDisplayFormat.SettingsDefined);
+            var format = parameter is MoneyDisplayFormat ? (MoneyDisplayFormat) parameter : MoneyDisplayFormat.SettingsDefined;
             switch (format)
             {
                 // Options a case leaves out use CurrencyHelper's defaults. For example,
                 // CurrencyRequired fixes only the currency sign and leaves the fractional part to
                 // the defaults.
                 case MoneyDisplayFormat.SettingsDefined:
-                    return CurrencyHelper.MoneyToString(doubleValue);
+                    return CurrencyHelper.MoneyToString(decimalValue);
                 case MoneyDisplayFormat.CurrencyRequired:
-                    return CurrencyHelper.MoneyToString(doubleValue, showCurrency: true);
+                    return CurrencyHelper.MoneyToString(decimalValue, showCurrency: true);
                 case MoneyDisplayFormat.NumbersOnly:
-                    return CurrencyHelper.MoneyToString(doubleValue, showCurrency: false);
+                    return CurrencyHelper.MoneyToString(decimalValue, showCurrency: false);
                 case MoneyDisplayFormat.FractionalPartRequired:
-                    return CurrencyHelper.MoneyToString(doubleValue, requireFractionalPart: true);
+                    return CurrencyHelper.MoneyToString(decimalValue, requireFractionalPart: true);
                 case MoneyDisplayFormat.RoundToInteger:
-                    return CurrencyHelper.MoneyToString(doubleValue, requireFractionalPart: false);
+                    return CurrencyHelper.MoneyToString(decimalValue, requireFractionalPart: false);
                 case MoneyDisplayFormat.CurrencyAndFractionalPartRequired:
-                    return CurrencyHelper.MoneyToString(doubleValue, requireFractionalPart: true, showCurrency: true);
+                    return CurrencyHelper.MoneyToString(decimalValue, requireFractionalPart: true, showCurrency: true);
                 case MoneyDisplayFormat.CurrencyRequiredRoundToInteger:
-                    return CurrencyHelper.MoneyToString(doubleValue, requireFractionalPart: false, showCurrency: true);
+                    return CurrencyHelper.MoneyToString(decimalValue, requireFractionalPart: false, showCurrency: true);
                 case MoneyDisplayFormat.NumbersOnlyFractionalPartRequired:
-                    return CurrencyHelper.MoneyToString(doubleValue, requireFractionalPart: true, showCurrency: false);
+                    return CurrencyHelper.MoneyToString(decimalValue, requireFractionalPart: true, showCurrency: false);
                 case MoneyDisplayFormat.NumbersOnlyRoundToInteger:
-                    return CurrencyHelper.MoneyToString(doubleValue, requireFractionalPart: false, showCurrency: false);
+                    return CurrencyHelper.MoneyToString(decimalValue, requireFractionalPart: false, showCurrency: false);
                 // Reached only by a value outside the listed members, such as an integer cast to
                 // MoneyDisplayFormat.
                 default:

@@ -46,12 +46,12 @@ namespace Brarovo.Framework.WpfCommon.MarkupExtensions
             }
             //Member=xxx
             //special stuff for parsing enough namespaces to get to a dot.
-            int colon = Member.IndexOf('.');
-            if (colon < 0)
+            int dot = Member.IndexOf('.');
+            if (dot < 0)
             {
                 throw new ArgumentException(string.Format(BadStaticExceptionFormat, Member));
             }
-            string typeNamespace = Member.Substring(0, colon);
+            string typeNamespace = Member.Substring(0, dot);
             if (typeNamespace == string.Empty)
             {
                 throw new ArgumentException(string.Format(BadStaticExceptionFormat, Member));
@@ -68,7 +68,7 @@ namespace Brarovo.Framework.WpfCommon.MarkupExtensions
             Type memberType = typeResolver.Resolve(typeNamespace);
 
             //Get MemeberName
-            string memberName = Member.Substring(colon + 1, Member.Length - colon - 1);
+            string memberName = Member.Substring(dot + 1, Member.Length - dot - 1);
             if (memberName == string.Empty)
             {
                 throw new ArgumentException(string.Format(BadStaticExceptionFormat, Member));

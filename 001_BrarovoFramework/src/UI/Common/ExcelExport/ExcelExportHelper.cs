@@ -151,12 +151,12 @@ namespace Brarovo.Framework.UI.Common.ExcelExport
 			}
 
 			var formProgressBar = showProgressForm ? new ProgressBarForm() : null;
-			var exportParam = new CancellationTokenSource();
+			var exportCancellation = new CancellationTokenSource();
 
 			var exportParams = new ExportParams
 			{
 				LayoutSettings = gridLayoutSettings,
-				CancellationTokenSource = exportParam,
+				CancellationTokenSource = exportCancellation,
 				IsBandedGridView = view is BandedGridView,
 				GridData = viewData,
 				ReportsCaptions = reportsCaptions,
@@ -176,7 +176,7 @@ namespace Brarovo.Framework.UI.Common.ExcelExport
 				AdditionalProcessors = additionalProcessors
 			};
 			// The factory runs on the custom scheduler, so the export runs on its own new thread.
-			var exportTaskFactory = new TaskFactory(exportParam.Token, TaskCreationOptions.LongRunning,
+			var exportTaskFactory = new TaskFactory(exportCancellation.Token, TaskCreationOptions.LongRunning,
 			                                        TaskContinuationOptions.LongRunning, exportTaskScheduler);
 			Task exportingTask = null;
 			try
@@ -184,7 +184,7 @@ namespace Brarovo.Framework.UI.Common.ExcelExport
 				exportingTask = exportTaskFactory.StartNew(() => ExportTask(exportParams));
 				// ShowDialog blocks here until the export closes the form or the user cancels it.
 				if (formProgressBar != null && (formProgressBar.ShowDialog(parentWnd) == DialogResult.Cancel))
-					exportParam.Cancel();
+					exportCancellation.Cancel();
 				exportingTask.Wait();
 
 				if (formProgressBar != null)

@@ -110,26 +110,26 @@ namespace Brarovo.Framework.UI.Common.Tree
             {
                 // Lock-free add: a new delegate list is built and swapped in only if the field was
                 // not changed meanwhile; otherwise it retries with the fresh value.
-                var eventToHandle = NodeCheckStateChangedEvent;
-                EventHandler<NodeCheckStateChangedEventArgs> eventToRegister;
+                var current = NodeCheckStateChangedEvent;
+                EventHandler<NodeCheckStateChangedEventArgs> original;
                 do
                 {
-                    eventToRegister = eventToHandle;
-                    var otherEventToRegister = (EventHandler<NodeCheckStateChangedEventArgs>)Delegate.Combine(eventToRegister, value);
-                    eventToHandle = System.Threading.Interlocked.CompareExchange(ref NodeCheckStateChangedEvent, otherEventToRegister, eventToRegister);
-                } while (eventToHandle != eventToRegister);
+                    original = current;
+                    var updated = (EventHandler<NodeCheckStateChangedEventArgs>)Delegate.Combine(original, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref NodeCheckStateChangedEvent, updated, original);
+                } while (current != original);
             }
             remove
             {
                 // Same compare-and-swap retry as add, using Delegate.Remove.
-                var eventToHandle = NodeCheckStateChangedEvent;
-                EventHandler<NodeCheckStateChangedEventArgs> eventToRegister;
+                var current = NodeCheckStateChangedEvent;
+                EventHandler<NodeCheckStateChangedEventArgs> original;
                 do
                 {
-                    eventToRegister = eventToHandle;
-                    var otherEventToRegister = (EventHandler<NodeCheckStateChangedEventArgs>)Delegate.Remove(eventToRegister, value);
-                    eventToHandle = System.Threading.Interlocked.CompareExchange(ref NodeCheckStateChangedEvent, otherEventToRegister, eventToRegister);
-                } while (eventToHandle != eventToRegister);
+                    original = current;
+                    var updated = (EventHandler<NodeCheckStateChangedEventArgs>)Delegate.Remove(original, value);
+                    current = System.Threading.Interlocked.CompareExchange(ref NodeCheckStateChangedEvent, updated, original);
+                } while (current != original);
             }
         }
 
