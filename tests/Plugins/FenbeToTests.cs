@@ -50,6 +50,21 @@ namespace Brarovo.Tests.Plugins
         }
 
         [Fact]
+        public void BilledOrderWithNothingForTheKitchenIsPostedAsNull()
+        {
+            string url = HostRun.FreeUrl();
+            using (var backend = new PostbackServer.PostbackServer(url + "/"))
+            {
+                var scenario = Scenario(url).StepsFor(5000, BilledKitchenOrder);
+                scenario["kitchenOrders"][0]["items"] = new JArray();
+                var output = HostRun.Plugin(Plugin, scenario);
+
+                Assert.Equal("null", backend.Bodies.Single());
+                Assert.DoesNotContain("OnOrderChanged error", output);
+            }
+        }
+
+        [Fact]
         public void OrderWithoutBillTimeIsNotPostedAndAFailedPostIsOnlyLogged()
         {
             string url = HostRun.FreeUrl();

@@ -33,10 +33,14 @@ namespace Get.Front.Plugin.FenbeTo.ApiClient
                 // The log message says "Login request", but this is the order post.
                 PluginContext.Log.Info($"Sent " + req.Method + " Login request to url: " +
                                        $"\n{req.RequestUri}");
-                // The payload is logged with the card number masked.
+                // The payload is logged with the card number masked; a null payload is logged and
+                // posted as it is.
                 var json = JsonConvert.SerializeObject(postOrderReq);
-                var loggedJson = JObject.Parse(json);
-                loggedJson["cardNumber"] = "***";
+                var loggedJson = JToken.Parse(json);
+                if (loggedJson is JObject)
+                {
+                    loggedJson["cardNumber"] = "***";
+                }
                 PluginContext.Log.Info("Request: \n" + loggedJson.ToString(Formatting.None));
                 var postBytes = Encoding.UTF8.GetBytes(json);
 
