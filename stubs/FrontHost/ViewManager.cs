@@ -43,7 +43,6 @@ namespace FrontHost
             return answer == null ? null : new NumericStringResult { NumericString = (string)answer["numericString"] };
         }
 
-
         public bool ShowYesNoPopup(string title, string message)
         {
             bool yes = (bool?)Next() ?? false;
@@ -85,5 +84,4 @@ namespace FrontHost
         public string Track2 { get; set; }
         public string Track3 => null;
     }
-
 }
